@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TrackerBox;
+using Xunit;
+
+namespace TrackerBox.Tests
+{
+    public class PublisherFileTests
+    {
+        [Fact]
+        public void NewFileClosesAndReopensWithItsSettings()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                string file = fx.PathOf("books.tbx");
+                Assert.Equal(file, fx.Publisher.FileName);
+                fx.Publisher.PubSettings.WriteSetting("GooglePlayIncomeColumn", false);
+                Assert.Contains(fx.Publisher.GetVendors(), v => v.Name == "Amazon Kindle");
+
+                fx.Form.CloseFile();
+                Assert.Null(Program.CurPublisher);
+
+                Assert.True(fx.Form.OpenFile(file));
+                Assert.False(fx.Publisher.PubSettings.GetBool("GooglePlayIncomeColumn", true));
+                Assert.Equal(73, fx.Publisher.PubSettings.GetInt("version", 0));
+                Assert.True(fx.Publisher.PubSettings.GetBool("open", false));
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Fact]
+        public void FileLeftOpenAsksAndCancelKeepsItClosed()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                string file = fx.PathOf("books.tbx");
+                fx.Form.CloseFile();
+                Assert.True(fx.Form.OpenFile(file));
+                // A second instance finds the open flag set.
+                Publisher other = new Publisher();
+                fx.Form.Answer = DialogResult.Cancel;
+                Assert.False(other.Open(file));
+                Assert.Single(fx.Form.Messages);
+                Assert.Equal("", other.FileName);
+
+                fx.Form.Answer = DialogResult.OK;
+                other = new Publisher();
+                Assert.True(other.Open(file));
+                other.Close();
+                // Close cleared the flag, so opening again asks nothing.
+                fx.Form.CloseFile();
+                Assert.True(fx.Form.OpenFile(file));
+                Assert.Equal(2, fx.Form.Messages.Count);
+            }
+        }
+
+        [Fact]
+        public void OlderFileIsBackedUpAndUpgraded()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                string file = fx.PathOf("books.tbx");
+                Publisher pub = fx.Publisher;
+                Vendor nook = pub.AddVendor("NOOK Press: US", "USD", 0);
+                Vendor kobo = pub.AddVendor("Kobo", "CAD", 0);
+                Author author = pub.AddAuthor("Jane Roe");
+                Title title = pub.AddTitle("Dark Tide (Overdrive: CAD)", "KB1", "978-1-2345-6789-7", author.ID);
+                pub.InsertSalesRecord(new SalesRecord(title.ID, kobo.ID, "KB1", "978-1-2345-6789-7", new DateTime(2020, 1, 31), 2, 0, 2, 5.5m, "CAD", "", 1));
+                pub.PubSettings.WriteSetting("version", 66);
+                fx.Form.CloseFile();
+
+                Assert.True(fx.Form.OpenFile(file));
+                pub = fx.Publisher;
+                Assert.True(File.Exists(file + ".v66.bak"));
+                Assert.Equal(73, pub.PubSettings.GetInt("version", 0));
+                Assert.Contains(pub.GetVendors(), v => v.Name == "Barnes & Noble Press");
+                Assert.DoesNotContain(pub.GetVendors(), v => v.Name == "NOOK Press: US");
+                Title fixedTitle = pub.GetTitle(title.ID);
+                Assert.Equal("Dark Tide", fixedTitle.Name);
+                Vendor overdrive = pub.FindVendor("Kobo: Overdrive", "CAD");
+                Assert.NotNull(overdrive);
+                SalesRecord sale = pub.GetSalesRecord(1);
+                Assert.Equal(overdrive.ID, sale.VendorID);
+                Assert.Equal("(Overdrive: CAD)", sale.RoyaltyRate);
+            }
+        }
+    }
+}
