@@ -15,6 +15,7 @@ namespace TrackerBox
         private ToolStripMenuItem miNew;
         private ToolStripMenuItem miOpen;
         private ToolStripMenuItem miClose;
+        private ToolStripMenuItem miImport;
         private ToolStripMenuItem miExit;
         private TabControl tabViews;
         private StatusStrip statusStrip1;
@@ -33,12 +34,13 @@ namespace TrackerBox
             miNew = new ToolStripMenuItem("&New...", null, miNew_Click);
             miOpen = new ToolStripMenuItem("&Open...", null, miOpen_Click);
             miClose = new ToolStripMenuItem("&Close", null, miClose_Click);
+            miImport = new ToolStripMenuItem("&Import...", null, miImport_Click);
             miExit = new ToolStripMenuItem("E&xit", null, miExit_Click);
             tabViews = new TabControl();
             statusStrip1 = new StatusStrip();
             progressBar = new ToolStripProgressBar();
 
-            miFile.DropDownItems.AddRange(new ToolStripItem[] { miNew, miOpen, miClose, new ToolStripSeparator(), miExit });
+            miFile.DropDownItems.AddRange(new ToolStripItem[] { miNew, miOpen, miClose, new ToolStripSeparator(), miImport, new ToolStripSeparator(), miExit });
             menuStrip1.Items.Add(miFile);
             tabViews.Dock = DockStyle.Fill;
             progressBar.Visible = false;
@@ -131,7 +133,83 @@ namespace TrackerBox
         {
             bool open = Program.CurPublisher != null;
             miClose.Enabled = open;
+            miImport.Enabled = open;
             Text = open ? "TrackerBox - " + Program.CurPublisher.FileName : "TrackerBox";
+        }
+
+        /// <summary>
+        /// Every importer the program has; the first that recognises a file imports it.
+        /// </summary>
+        private static readonly IReportImporter[] Importers =
+        {
+            new ImporterACX(), new ImporterAmazonKDP(), new ImporterAmazonVendorCentral(), new ImporterApple(),
+            new ImporterBN(), new ImporterBNPress(), new ImporterBundleRabbit(), new ImporterCreateSpace(),
+            new ImporterEpic(), new ImporterFollett(), new ImporterHoopla(), new ImporterKobo(),
+            new ImporterLightningSource(), new ImporterMackin(), new ImporterPronoun(), new ImporterScribd(),
+            new ImporterSmashwords(), new ImporterStreetlib(), new ImporterVearsa()
+        };
+
+        private void miImport_Click(object sender, EventArgs e)
+        {
+            using (OpenFileDialog dlg = new OpenFileDialog { Filter = "Sales Reports (*.csv;*.txt;*.tsv;*.xls;*.xlsx)|*.csv;*.txt;*.tsv;*.xls;*.xlsx|All Files (*.*)|*.*" })
+            {
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                    ImportFile(dlg.FileName);
+            }
+        }
+
+        /// <summary>
+        /// Imports a sales report into the open file. Each importer writes its records in its own
+        /// BeginImport/EndImport. A licensed importer without a licence refuses the file.
+        /// </summary>
+        public bool ImportFile(string fileName)
+        {
+            DataContainer dc;
+            try
+            {
+                dc = new DataContainer(fileName);
+            }
+            catch (Exception ex)
+            {
+                Program.WriteException(ex);
+                ShowMessageBox("The file could not be read: " + ex.Message, "Import Sales Report", MessageBoxButtons.OK);
+                return false;
+            }
+
+            foreach (IReportImporter importer in Importers)
+            {
+                // Each importer reads from the first row, whatever row the last one left.
+                RewindTables(dc);
+                if (!importer.IsReportType(dc))
+                    continue;
+                if (!importer.IsLicensed())
+                {
+                    ShowMessageBox("Importing this report needs a licence for the importer package, and none was found.", "Import Sales Report", MessageBoxButtons.OK);
+                    return false;
+                }
+                RewindTables(dc);
+                bool imported = false;
+                try
+                {
+                    imported = importer.Import(dc);
+                }
+                catch (Exception ex)
+                {
+                    Program.HandleException(ex, fileName);
+                }
+                EndProgress();
+                UpdateReports();
+                return imported;
+            }
+
+            ShowMessageBox("TrackerBox does not recognise this file as a sales report it can import.", "Import Sales Report", MessageBoxButtons.OK);
+            return false;
+        }
+
+        private static void RewindTables(DataContainer dc)
+        {
+            for (int i = 0; i < dc.TableCount; i++)
+                dc.Table(i).setRow(0);
         }
 
         public virtual DialogResult ShowMessageBox(string text, string caption, MessageBoxButtons buttons)

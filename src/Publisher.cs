@@ -2966,7 +2966,7 @@ namespace TrackerBox
 
             try
             {
-                mSkipList.Add(title);
+                SkipList.Add(title);
                 cmd.ExecuteNonQuery();
             }
             catch

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.IO;
 using System.Windows.Forms;
 using TrackerBox;
@@ -45,6 +46,31 @@ namespace TrackerBox.Tests
         public string PathOf(string name) { return Path.Combine(Folder, name); }
 
         public Publisher Publisher { get { return Program.CurPublisher; } }
+
+        /// <summary>
+        /// The sales rows of the open file, in the order they were stored.
+        /// </summary>
+        public List<SalesRecord> Sales()
+        {
+            List<SalesRecord> list = new List<SalesRecord>();
+            SQLiteCommand cmd = Publisher.Connection.CreateCommand();
+            cmd.CommandText = "select * from sales order by id";
+            using (SQLiteDataReader reader = cmd.ExecuteReader())
+                while (reader.Read())
+                    list.Add(new SalesRecord(reader));
+            return list;
+        }
+
+        public string TitleOf(SalesRecord sr) { return Publisher.GetTitle(sr.TitleID).Name; }
+        public string VendorOf(SalesRecord sr) { return Publisher.GetVendor(sr.VendorID).Name; }
+
+        /// <summary>
+        /// A test data file from tests/data.
+        /// </summary>
+        public static string Data(string name)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
+        }
 
         public void Dispose()
         {
