@@ -13,8 +13,6 @@ using Telerik.WinControls;
 using Telerik.WinControls.UI;
 
 using System.Data.SQLite;
-using TrackerLibrary.Datasets;
-using TrackerControls.WebControls;
 using System.Text.RegularExpressions;
 
 
@@ -67,14 +65,12 @@ namespace TrackerBox
             listDateRange.SelectedItem = listDateRange.Items[Program.CurPublisher.PubSettings.GetInt("homepage_dateindex", 0)];
             miCombineRelatedVendors.IsChecked = Program.CurPublisher.PubSettings.GetBool("CombineRelatedVendors", false);
 
-            // One character per transaction-type item, in list order, where '1' means checked. The
-            // default "10000" checks only Sales. Characters other than '1' leave the item as set
-            // in the designer.
+            // One character per transaction-type item, in list order, where '1' means checked and
+            // any other character unchecked. The default "10000" checks only Sales.
             string setting = Program.CurPublisher.PubSettings.GetString("homepage_transtypes", "10000");
             for (int i = 0; i < setting.Length; i++)
             {
-                if (setting[i] == '1')
-                    lstTransactionType.Items[i].Checked = true;
+                lstTransactionType.Items[i].Checked = setting[i] == '1';
             }
         }
 

@@ -17,6 +17,8 @@ namespace TrackerBox
         private ToolStripMenuItem miClose;
         private ToolStripMenuItem miImport;
         private ToolStripMenuItem miExit;
+        private ToolStripMenuItem miView;
+        private ToolStripMenuItem miHome;
         private TabControl tabViews;
         private StatusStrip statusStrip1;
         private ToolStripProgressBar progressBar;
@@ -36,12 +38,15 @@ namespace TrackerBox
             miClose = new ToolStripMenuItem("&Close", null, miClose_Click);
             miImport = new ToolStripMenuItem("&Import...", null, miImport_Click);
             miExit = new ToolStripMenuItem("E&xit", null, miExit_Click);
+            miView = new ToolStripMenuItem("&View");
+            miHome = new ToolStripMenuItem("&Home", null, miHome_Click);
             tabViews = new TabControl();
             statusStrip1 = new StatusStrip();
             progressBar = new ToolStripProgressBar();
 
             miFile.DropDownItems.AddRange(new ToolStripItem[] { miNew, miOpen, miClose, new ToolStripSeparator(), miImport, new ToolStripSeparator(), miExit });
-            menuStrip1.Items.Add(miFile);
+            miView.DropDownItems.Add(miHome);
+            menuStrip1.Items.AddRange(new ToolStripItem[] { miFile, miView });
             tabViews.Dock = DockStyle.Fill;
             progressBar.Visible = false;
             statusStrip1.Items.Add(progressBar);
@@ -113,7 +118,44 @@ namespace TrackerBox
                 return false;
             }
             UpdateFileState();
+            ShowHome();
             return true;
+        }
+
+        private HomePage homePage;
+
+        private void miHome_Click(object sender, EventArgs e)
+        {
+            ShowHome();
+        }
+
+        /// <summary>
+        /// The home page's tab, made on first use while a file is open.
+        /// </summary>
+        public void ShowHome()
+        {
+            if (Program.CurPublisher == null)
+                return;
+            if (homePage == null)
+            {
+                homePage = new HomePage();
+                AddView(homePage, "Home");
+                homePage.UpdateReports();
+            }
+            tabViews.SelectedTab = (TabPage)homePage.Parent;
+        }
+
+        /// <summary>
+        /// Puts a view in a tab of its own and shows it.
+        /// </summary>
+        private TabPage AddView(Control view, string caption)
+        {
+            TabPage page = new TabPage(caption);
+            view.Dock = DockStyle.Fill;
+            page.Controls.Add(view);
+            tabViews.TabPages.Add(page);
+            tabViews.SelectedTab = page;
+            return page;
         }
 
         public void CloseFile()
@@ -121,6 +163,7 @@ namespace TrackerBox
             foreach (TabPage page in tabViews.TabPages)
                 page.Dispose();
             tabViews.TabPages.Clear();
+            homePage = null;
             if (Program.CurPublisher != null)
             {
                 Program.CurPublisher.Close();
@@ -134,6 +177,7 @@ namespace TrackerBox
             bool open = Program.CurPublisher != null;
             miClose.Enabled = open;
             miImport.Enabled = open;
+            miView.Enabled = open;
             Text = open ? "TrackerBox - " + Program.CurPublisher.FileName : "TrackerBox";
         }
 
@@ -237,6 +281,7 @@ namespace TrackerBox
         /// </summary>
         public void UpdateReports()
         {
+            homePage?.UpdateReports();
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Telerik UI for WinForms: list items with Text, Value and Selected, kept in a collection
-// that tells its owning list when an item changes.
+// Stand-in for Telerik UI for WinForms: list items with Text, Value and Selected (Checked for checked
+// lists), kept in collections that tell their owning list when items come and go or change.
 using System;
 using System.Collections.ObjectModel;
 
@@ -8,7 +8,8 @@ namespace Telerik.WinControls.UI
     public class RadListDataItem
     {
         private bool selected;
-        internal RadListDataItemCollection Owner;
+        internal Action<RadListDataItem> Changed;
+        internal Func<RadListDataItem, int> IndexInOwner;
 
         public RadListDataItem() { }
         public RadListDataItem(string text) { Text = text; }
@@ -16,7 +17,14 @@ namespace Telerik.WinControls.UI
 
         public string Text { get; set; } = "";
         public object Value { get; set; }
-        public object Tag { get; set; }
+
+        /// <summary>
+        /// The item's position in its list, -1 when it is in none.
+        /// </summary>
+        public int RowIndex
+        {
+            get { return IndexInOwner == null ? -1 : IndexInOwner(this); }
+        }
 
         public bool Selected
         {
@@ -25,51 +33,87 @@ namespace Telerik.WinControls.UI
             {
                 if (selected == value) return;
                 selected = value;
-                Owner?.ItemSelectedChanged?.Invoke(this);
+                Changed?.Invoke(this);
             }
         }
 
         public override string ToString() { return Text; }
     }
 
-    public class RadListDataItemCollection : Collection<RadListDataItem>
+    public class RadCheckedListDataItem : RadListDataItem
     {
-        internal Action<RadListDataItem> ItemSelectedChanged;
+        private bool isChecked;
+
+        public bool Checked
+        {
+            get { return isChecked; }
+            set
+            {
+                if (isChecked == value) return;
+                isChecked = value;
+                Changed?.Invoke(this);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Items of one list: ItemChanged hears an item's Selected or Checked change, Changed hears
+    /// items added or removed.
+    /// </summary>
+    public class ListItemCollection<T> : Collection<T> where T : RadListDataItem
+    {
+        internal Action<T> ItemChanged;
         internal Action Changed;
 
-        public void Add(string text) { Add(new RadListDataItem(text)); }
-
-        public void AddRange(params RadListDataItem[] items)
+        public void AddRange(params T[] items)
         {
-            foreach (RadListDataItem item in items) Add(item);
+            foreach (T item in items) Add(item);
         }
 
-        protected override void InsertItem(int index, RadListDataItem item)
+        private void Attach(T item)
         {
-            item.Owner = this;
+            item.Changed = i => ItemChanged?.Invoke((T)i);
+            item.IndexInOwner = i => IndexOf((T)i);
+        }
+
+        private static void Detach(T item)
+        {
+            item.Changed = null;
+            item.IndexInOwner = null;
+        }
+
+        protected override void InsertItem(int index, T item)
+        {
+            Attach(item);
             base.InsertItem(index, item);
             Changed?.Invoke();
         }
 
-        protected override void SetItem(int index, RadListDataItem item)
+        protected override void SetItem(int index, T item)
         {
-            item.Owner = this;
+            Detach(this[index]);
+            Attach(item);
             base.SetItem(index, item);
             Changed?.Invoke();
         }
 
         protected override void RemoveItem(int index)
         {
-            this[index].Owner = null;
+            Detach(this[index]);
             base.RemoveItem(index);
             Changed?.Invoke();
         }
 
         protected override void ClearItems()
         {
-            foreach (RadListDataItem item in this) item.Owner = null;
+            foreach (T item in this) Detach(item);
             base.ClearItems();
             Changed?.Invoke();
         }
+    }
+
+    public class RadListDataItemCollection : ListItemCollection<RadListDataItem>
+    {
+        public void Add(string text) { Add(new RadListDataItem(text)); }
     }
 }
