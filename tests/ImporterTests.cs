@@ -1,0 +1,150 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using TrackerBox;
+using Xunit;
+
+namespace TrackerBox.Tests
+{
+    /// <summary>
+    /// Each importer's report, from a small sample, through MainForm.ImportFile into the sales table.
+    /// </summary>
+    public class ImporterTests
+    {
+        static void AssertSale(ProgramFixture fx, SalesRecord s, string title, string vendor, DateTime date,
+            int sold, int returned, int net, decimal income, string currency)
+        {
+            Assert.Equal(title, fx.TitleOf(s));
+            Assert.Equal(vendor, fx.VendorOf(s));
+            Assert.Equal(date, s.SalesDate);
+            Assert.Equal(sold, s.UnitsSold);
+            Assert.Equal(returned, s.UnitsRefunded);
+            Assert.Equal(net, s.NetUnitsSold);
+            Assert.Equal(income, s.NetIncome);
+            Assert.Equal(currency, s.Currency);
+        }
+
+        /// <summary>
+        /// A row of width cells from index/value pairs, e.g. R(5, 0, "Title", 4, 2.5).
+        /// </summary>
+        static object[] R(int width, params object[] pairs)
+        {
+            object[] row = new object[width];
+            for (int i = 0; i < pairs.Length; i += 2)
+                row[(int)pairs[i]] = pairs[i + 1];
+            return row;
+        }
+
+        [Fact]
+        public void AcxRoyaltyAndBountyReports()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("acx.csv")));
+                var sales = fx.Sales();
+                Assert.Equal(2, sales.Count);
+                AssertSale(fx, sales[0], "Dark Tide", "ACX: Pub LLC", new DateTime(2020, 1, 1), 3, 0, 3, 7.50m, "USD");
+                Assert.Equal("Audiobook", sales[0].RoyaltyRate);
+                AssertSale(fx, sales[1], "Light Again", "ACX: Pub LLC", new DateTime(2020, 1, 1), 1, 0, 1, 2.25m, "USD");
+
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("acx-bounty.csv")));
+                sales = fx.Sales();
+                Assert.Equal(3, sales.Count);
+                AssertSale(fx, sales[2], "Dark Tide", "ACX: Pub LLC", new DateTime(2020, 2, 1), 2, 0, 2, 50m, "USD");
+                Assert.Equal(SalesRecord.Bounty, sales[2].TransactionType);
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Fact]
+        public void AmazonKdpWorkbookInEnglishAndSpanish()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                object[] period = { "Sales Period", "Jan-2020" };
+                string file = ImportTests.WriteXlsx(fx.PathOf("kdp.xlsx"),
+                    ("Total Royalty", new[] { period, R(15, 0, "Title", 1, "Author", 2, "ASIN/ISBN", 3, "Marketplace", 4, "Units Sold",
+                        5, "Units Refunded", 6, "Net Units Sold or KENP Read", 14, "Royalty"), R(15, 0, "Dark Tide") }),
+                    ("eBook Royalty", new[] { period, new object[] { "Title", "Author", "ASIN" },
+                        R(15, 0, "Dark Tide", 1, "Jane Roe", 2, "B0KDP00001", 3, "Amazon.com", 4, 3, 5, 1, 6, 2, 7, "70%", 8, "Standard", 9, "USD", 14, 4.2) }),
+                    ("Paperback Royalty", new[] { period, new object[] { "Title", "Author", "ISBN" },
+                        R(12, 0, "Light Again", 1, "Jane Roe", 2, "9781234567880", 3, "Amazon.com", 4, 2, 5, 0, 6, "60%", 7, "Standard", 10, 5.1, 11, "USD") }),
+                    ("KENP Read", new[] { period, R(7, 0, "Title", 5, "Royalty"),
+                        new object[] { "Dark Tide", "Jane Roe", "B0KDP00001", "Amazon.com", 250, 1.1, "USD" } }));
+                Assert.True(fx.Form.ImportFile(file));
+                var sales = fx.Sales();
+                Assert.Equal(3, sales.Count);
+                DateTime jan = new DateTime(2020, 1, 1);
+                AssertSale(fx, sales[0], "Dark Tide", "Amazon.com", jan, 3, 1, 2, 4.2m, "USD");
+                Assert.Equal("Standard70%", sales[0].RoyaltyRate);
+                AssertSale(fx, sales[1], "Light Again", "Amazon.com", jan, 2, 0, 2, 5.1m, "USD");
+                Assert.Equal("9781234567880", sales[1].ISBN);
+                AssertSale(fx, sales[2], "Dark Tide", "Amazon.com", jan, 0, 0, 250, 1.1m, "USD");
+                Assert.Equal(SalesRecord.KENP, sales[2].TransactionType);
+
+                object[] periodEs = { "Periodo de ventas", "enero-2020" };
+                object[] headEs = { "Título", "Autor", "ASIN" };
+                file = ImportTests.WriteXlsx(fx.PathOf("kdp-es.xlsx"),
+                    ("Regalías totales", new[] { periodEs, R(15, 0, "Título", 1, "Autor", 2, "ASIN/ISBN", 3, "Mercado", 4, "Unidades vendidas",
+                        5, "Unidades devueltas", 6, "Unidades netas vendidas o KENP leídas", 14, "Regalías"), R(15, 0, "Dark Tide") }),
+                    ("Regalías de eBooks", new[] { periodEs, headEs,
+                        R(15, 0, "Marea", 1, "Jane Roe", 2, "B0KDP00003", 3, "Amazon.es", 4, 1, 5, 0, 6, 1, 7, "70%", 8, "Standard", 9, "EUR", 14, 2.8) }),
+                    ("Regalías de libros impresos", new[] { periodEs, headEs }),
+                    ("KENP leídas", new[] { periodEs, headEs }));
+                Assert.True(fx.Form.ImportFile(file));
+                AssertSale(fx, fx.Sales().Last(), "Marea", "Amazon.es", jan, 1, 0, 1, 2.8m, "EUR");
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Fact]
+        public void AmazonVendorCentralReport()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("vendorcentral.csv")));
+                var sales = fx.Sales();
+                Assert.Equal(2, sales.Count);
+                AssertSale(fx, sales[0], "Dark Tide", "Amazon Vendor Central", new DateTime(2020, 1, 15), 3, 1, 2, 4.20m, "USD");
+                Assert.Equal("9781234567897", sales[0].ISBN);
+                Assert.Equal("0", sales[0].RoyaltyRate);
+                Assert.Equal(SalesRecord.Sale, sales[0].TransactionType);
+                AssertSale(fx, sales[1], "Light Again", "Amazon Vendor Central", new DateTime(2020, 1, 20), 1, 0, 1, 1.75m, "CAD");
+                Assert.Equal("9781234567880", sales[1].ISBN);
+                Assert.Equal("35%", sales[1].RoyaltyRate);
+                Assert.Equal(SalesRecord.Borrow, sales[1].TransactionType);
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Fact]
+        public void AppleSalesAndEarningsReports()
+        {
+            foreach (string name in new[] { "apple-v1.csv", "apple-v2.csv" })
+            {
+                using (ProgramFixture fx = new ProgramFixture())
+                {
+                    fx.Form.Answer = DialogResult.Yes;
+                    Assert.True(fx.Form.ImportFile(ProgramFixture.Data(name)));
+                    Assert.Contains("Monthly Sales", fx.Form.Messages.Single());
+                    var sales = fx.Sales();
+                    Assert.Equal(2, sales.Count);
+                    AssertSale(fx, sales[0], "Dark Tide", "Apple", new DateTime(2020, 1, 31), 2, 0, 2, 6.98m, "USD");
+                    Assert.Equal("978-1-2345-6789-7", sales[0].ISBN);
+                    Assert.Equal("900000001", sales[0].VBID);
+                    AssertSale(fx, sales[1], "Light Again", "Apple", new DateTime(2020, 1, 31), 0, 1, -1, -2.10m, "USD");
+                }
+            }
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                fx.Form.Answer = DialogResult.Yes;
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("apple-earnings.csv")));
+                Assert.Contains("Monthly Earnings", fx.Form.Messages.Single());
+                var sales = fx.Sales();
+                Assert.Equal(2, sales.Count);
+                AssertSale(fx, sales[0], "Dark Tide", "Apple", new DateTime(2020, 1, 31), 4, 0, 4, 9.80m, "GBP");
+                AssertSale(fx, sales[1], "Light Again", "Apple", new DateTime(2020, 1, 31), 0, -1, -1, -2.45m, "GBP");
+            }
+        }
+    }
+}
