@@ -91,7 +91,7 @@ namespace TrackerBox
 
             // The cursor is placed on the header row so that the first nextRow lands on row 2, the
             // first data row. The counter starts at 2 to match this.
-            dt.setRow(2);
+            dt.setRow(1);
             while (dt.nextRow())
             {
                 Program.MainForm.UpdateProgress(++i, c, 1);
