@@ -146,5 +146,109 @@ namespace TrackerBox.Tests
                 AssertSale(fx, sales[1], "Light Again", "Apple", new DateTime(2020, 1, 31), 0, -1, -1, -2.45m, "GBP");
             }
         }
+
+        [Fact]
+        public void BnPressReportsOfAllThreeVersions()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                foreach (string name in new[] { "bnpress-v1.csv", "bnpress-v2.csv", "bnpress-v3.csv" })
+                    Assert.True(fx.Form.ImportFile(ProgramFixture.Data(name)));
+                var sales = fx.Sales();
+                Assert.Equal(4, sales.Count);
+                string bn = "Barnes & Noble Press";
+                AssertSale(fx, sales[0], "Dark Tide", bn, new DateTime(2020, 1, 15), 3, 1, 2, 6.48m, "USD");
+                Assert.Equal("2940000000001", sales[0].VBID);
+                Assert.Equal("978-1-2345-6789-7", sales[0].ISBN);
+                Assert.Equal("US", sales[0].RoyaltyRate);
+                AssertSale(fx, sales[1], "Dark Tide", bn, new DateTime(2020, 2, 10), 2, 0, 2, 6.48m, "USD");
+                AssertSale(fx, sales[2], "Light Again", bn, new DateTime(2020, 2, 11), 1, 0, 1, 4.04m, "USD");
+                AssertSale(fx, sales[3], "Dark Tide", bn, new DateTime(2020, 3, 5), 1, 0, 1, 2.59m, "USD");
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Fact]
+        public void BundleRabbitReportsOfBothVersions()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("bundlerabbit-v1.csv")));
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("bundlerabbit-v2.csv")));
+                var sales = fx.Sales();
+                Assert.Equal(4, sales.Count);
+                AssertSale(fx, sales[0], "Dark Tide [Summer Set]", "BundleRabbit", new DateTime(2020, 1, 31), 4, 0, 4, 1.50m, "USD");
+                Assert.Equal("12.345", sales[0].VBID);
+                AssertSale(fx, sales[1], "Light Again [Summer Set]", "BundleRabbit", new DateTime(2020, 1, 31), 2, 1, 1, 0.40m, "USD");
+                AssertSale(fx, sales[2], "Dark Tide [Winter Set]", "BundleRabbit", new DateTime(2020, 2, 29), 3, 0, 3, 1.20m, "USD");
+                AssertSale(fx, sales[3], "Night Fall [Winter Set]", "BundleRabbit", new DateTime(2020, 2, 29), 1, 0, 1, 2.00m, "USD");
+                Assert.Equal("13.347", sales[3].VBID);
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Fact]
+        public void CreateSpaceWorkbook()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                string file = ImportTests.WriteXlsx(fx.PathOf("createspace.xlsx"),
+                    ("Paperback Royalty", new[] {
+                        new object[] { "Sales Period", "Mar-2016" },
+                        new object[] { "Title", "Author", "ISBN", "Marketplace", "Units Sold", "Units Refunded", "Royalty Type",
+                            "List Price", "Printing Cost", "Avg Offer Price", "Royalty", "Currency" },
+                        new object[] { "Light Again", "Jane Roe", "9781234567880", "Amazon.com", 5, 1, "60%", 12.99, 3.1, 12.99, 11.2, "USD" },
+                        new object[] { "Night Fall", "Jane Roe", "9781234567873", "Amazon.co.uk", 2, 0, "60%", 9.99, 2.5, 9.99, 3.4, "GBP" } }));
+                Assert.True(fx.Form.ImportFile(file));
+                var sales = fx.Sales();
+                Assert.Equal(2, sales.Count);
+                AssertSale(fx, sales[0], "Light Again", "Amazon.com", new DateTime(2016, 3, 1), 5, 1, 4, 11.2m, "USD");
+                Assert.Equal("9781234567880", sales[0].ISBN);
+                AssertSale(fx, sales[1], "Night Fall", "Amazon.co.uk", new DateTime(2016, 3, 1), 2, 0, 2, 3.4m, "GBP");
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Fact]
+        public void KoboPlusReadsWorkbook()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                string file = ImportTests.WriteXlsx(fx.PathOf("koboplus.xlsx"),
+                    ("Summary", new[] { new object[] { "Kobo Plus" } }),
+                    ("Details", new[] { R(19, 0, "Read date", 2, "eISBN", 3, "Author", 4, "Title", 10, "Reads",
+                            13, "Total in payable currency", 14, "Payable Currency", 18, "Notes"),
+                        R(19, 0, "02-29-2020", 2, "9781234567897", 3, "Jane Roe", 4, "Dark Tide", 10, 6, 13, 1.8, 14, "CAD") }));
+                Assert.True(fx.Form.ImportFile(file));
+                SalesRecord s = fx.Sales().Single();
+                AssertSale(fx, s, "Dark Tide", "Kobo", new DateTime(2020, 2, 29), 6, 0, 6, 1.8m, "CAD");
+                Assert.Equal(SalesRecord.Borrow, s.TransactionType);
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Fact]
+        public void LightningSourcePrintAndEbookReports()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("lightningsource.csv")));
+                var sales = fx.Sales();
+                Assert.Equal(2, sales.Count);
+                AssertSale(fx, sales[0], "Light Again", "US", new DateTime(2020, 3, 1), 5, 1, 4, 12.40m, "USD");
+                Assert.Equal("Jane Q. Roe", fx.Publisher.GetAuthor(fx.Publisher.GetTitle(sales[0].TitleID).AuthorId).Name);
+                AssertSale(fx, sales[1], "Light Again", "UK", new DateTime(2020, 3, 1), 2, 0, 2, 5.10m, "GBP");
+
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("lightningsource-ebook.csv")));
+                sales = fx.Sales();
+                Assert.Equal(4, sales.Count);
+                AssertSale(fx, sales[2], "Dark Tide", "Ingram: Store A", new DateTime(2020, 4, 12), 3, 1, 2, 5.60m, "USD");
+                Assert.Equal("978-1-2345-6789-7", sales[2].ISBN);
+                Assert.Equal("LS-1", sales[2].VBID);
+                AssertSale(fx, sales[3], "Dark Tide", "Ingram: Store B", new DateTime(2020, 4, 20), 1, 0, 1, 2.10m, "EUR");
+                Assert.Equal("978-1-2345-6789-7", sales[3].ISBN);
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
     }
 }
