@@ -250,5 +250,77 @@ namespace TrackerBox.Tests
                 Assert.Empty(fx.Form.Messages);
             }
         }
+
+        [Fact]
+        public void PronounEarningsStatement()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("pronoun.csv")));
+                var sales = fx.Sales();
+                Assert.Equal(2, sales.Count);
+                AssertSale(fx, sales[0], "Dark Tide", "Pronoun: Amazon", new DateTime(2017, 8, 1), 3, 0, 3, 8.97m, "USD");
+                Assert.Equal("978-1-2345-6789-7", sales[0].ISBN);
+                Assert.Equal("70%", sales[0].RoyaltyRate);
+                AssertSale(fx, sales[1], "Dark Tide", "Pronoun: Apple", new DateTime(2017, 8, 1), 1, 0, 1, 2.99m, "USD");
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Fact]
+        public void SmashwordsQuarterlyReportAfterConfirmation()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                fx.Form.Answer = DialogResult.Yes;
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("smashwords-quarterly.csv")));
+                Assert.Contains("Quarterly", fx.Form.Messages.Single());
+                var sales = fx.Sales();
+                Assert.Equal(2, sales.Count);
+                AssertSale(fx, sales[0], "Dark Tide", "SW: Apple", new DateTime(2020, 2, 3), 2, 0, 2, 5.00m, "USD");
+                Assert.Equal("SW123", sales[0].VBID);
+                Assert.Equal("US", sales[0].RoyaltyRate);
+                Assert.Equal("Jane Roe", fx.Publisher.GetAuthor(fx.Publisher.GetTitle(sales[0].TitleID).AuthorId).Name);
+                AssertSale(fx, sales[1], "Light Again", "Smashwords Store", new DateTime(2020, 2, 4), 0, 1, -1, -2.50m, "USD");
+            }
+        }
+
+        [Fact]
+        public void StreetlibReportsOfBothVersions()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("streetlib-v1.csv")));
+                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("streetlib-v2.csv")));
+                var sales = fx.Sales();
+                Assert.Equal(3, sales.Count);
+                AssertSale(fx, sales[0], "Dark Tide", "Streetlib: Amazon", new DateTime(2020, 5, 10), 2, 0, 2, 3.50m, "EUR");
+                Assert.Equal("978-1-2345-6789-7", sales[0].ISBN);
+                Assert.Equal("IT", sales[0].RoyaltyRate);
+                Assert.Equal(SalesRecord.Sale, sales[0].TransactionType);
+                AssertSale(fx, sales[1], "Dark Tide", "Streetlib: Amazon", new DateTime(2020, 5, 12), 0, 1, -1, -1.75m, "EUR");
+                AssertSale(fx, sales[2], "Dark Tide", "Streetlib: Scribd", new DateTime(2020, 6, 14), 4, 0, 4, 1.20m, "USD");
+                Assert.Equal(SalesRecord.Borrow, sales[2].TransactionType);
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
+
+        [Theory]
+        [InlineData("bn.csv")]
+        [InlineData("epic.csv")]
+        [InlineData("follett.csv")]
+        [InlineData("hoopla-v1.csv")]
+        [InlineData("hoopla-v2.csv")]
+        [InlineData("mackin.csv")]
+        [InlineData("scribd.csv")]
+        public void LicensedImporterRefusesItsReportWithoutALicence(string name)
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                Assert.False(fx.Form.ImportFile(ProgramFixture.Data(name)));
+                Assert.Contains("needs a licence", fx.Form.Messages.Single());
+                Assert.Empty(fx.Sales());
+            }
+        }
     }
 }
