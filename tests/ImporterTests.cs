@@ -40,14 +40,26 @@ namespace TrackerBox.Tests
         {
             using (ProgramFixture fx = new ProgramFixture())
             {
-                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("acx.csv")));
+                string file = ImportTests.WriteXlsx(fx.PathOf("acx.xlsx"),
+                    ("Summary", new[] { new object[] { "ACX" } }),
+                    ("Sales Details", new[] {
+                        R(16, 1, "Content Sales Royalty Report", 9, "Jan-2020", 15, "ACX"), R(1), R(1),
+                        R(18, 1, "Product ID", 2, "Title", 3, "Author", 4, "Payee", 5, "Format", 15, "Units", 17, "Royalty Earned"),
+                        R(18, 1, "B0ACX00001", 2, "Dark Tide", 3, "Jane Roe", 4, "Pub LLC", 5, "Audiobook", 15, 3, 17, 7.5),
+                        R(18, 1, "B0ACX00002", 2, "Light Again", 3, "Jane Roe", 4, "Pub LLC", 5, "Audiobook", 15, 1, 17, 2.25),
+                        R(2, 1, "Grand Total") }));
+                Assert.True(fx.Form.ImportFile(file));
                 var sales = fx.Sales();
                 Assert.Equal(2, sales.Count);
-                AssertSale(fx, sales[0], "Dark Tide", "ACX: Pub LLC", new DateTime(2020, 1, 1), 3, 0, 3, 7.50m, "USD");
+                AssertSale(fx, sales[0], "Dark Tide", "ACX: Pub LLC", new DateTime(2020, 1, 1), 3, 0, 3, 7.5m, "USD");
                 Assert.Equal("Audiobook", sales[0].RoyaltyRate);
                 AssertSale(fx, sales[1], "Light Again", "ACX: Pub LLC", new DateTime(2020, 1, 1), 1, 0, 1, 2.25m, "USD");
 
-                Assert.True(fx.Form.ImportFile(ProgramFixture.Data("acx-bounty.csv")));
+                file = ImportTests.WriteXlsx(fx.PathOf("acx-bounty.xlsx"),
+                    ("Bounty", new[] { R(1), R(5, 0, "Content Sales Bounty Report", 4, "Feb 2020 ($50.00)"), R(1),
+                        new object[] { "Parent Product ID", "Title", "Author", "Marketplace Name", "Digital_Isbn", "Eligible ALs", "Bounty Due" },
+                        new object[] { "B0ACX00001", "Dark Tide", "Jane Roe", "Pub LLC", null, 2, 50 } }));
+                Assert.True(fx.Form.ImportFile(file));
                 sales = fx.Sales();
                 Assert.Equal(3, sales.Count);
                 AssertSale(fx, sales[2], "Dark Tide", "ACX: Pub LLC", new DateTime(2020, 2, 1), 2, 0, 2, 50m, "USD");
