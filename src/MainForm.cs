@@ -19,6 +19,9 @@ namespace TrackerBox
         private ToolStripMenuItem miExit;
         private ToolStripMenuItem miView;
         private ToolStripMenuItem miHome;
+        private ToolStripMenuItem miSelfSale;
+        private ToolStripMenuItem miHelp;
+        private ToolStripMenuItem miHelpContents;
         private TabControl tabViews;
         private StatusStrip statusStrip1;
         private ToolStripProgressBar progressBar;
@@ -40,13 +43,17 @@ namespace TrackerBox
             miExit = new ToolStripMenuItem("E&xit", null, miExit_Click);
             miView = new ToolStripMenuItem("&View");
             miHome = new ToolStripMenuItem("&Home", null, miHome_Click);
+            miSelfSale = new ToolStripMenuItem("&Self Sale...", null, miSelfSale_Click);
+            miHelp = new ToolStripMenuItem("&Help");
+            miHelpContents = new ToolStripMenuItem("TrackerBox &Help", null, miHelpContents_Click);
             tabViews = new TabControl();
             statusStrip1 = new StatusStrip();
             progressBar = new ToolStripProgressBar();
 
-            miFile.DropDownItems.AddRange(new ToolStripItem[] { miNew, miOpen, miClose, new ToolStripSeparator(), miImport, new ToolStripSeparator(), miExit });
+            miFile.DropDownItems.AddRange(new ToolStripItem[] { miNew, miOpen, miClose, new ToolStripSeparator(), miImport, miSelfSale, new ToolStripSeparator(), miExit });
             miView.DropDownItems.Add(miHome);
-            menuStrip1.Items.AddRange(new ToolStripItem[] { miFile, miView });
+            miHelp.DropDownItems.Add(miHelpContents);
+            menuStrip1.Items.AddRange(new ToolStripItem[] { miFile, miView, miHelp });
             tabViews.Dock = DockStyle.Fill;
             progressBar.Visible = false;
             statusStrip1.Items.Add(progressBar);
@@ -145,6 +152,28 @@ namespace TrackerBox
             tabViews.SelectedTab = (TabPage)homePage.Parent;
         }
 
+        private void miSelfSale_Click(object sender, EventArgs e)
+        {
+            using (SelfSale dlg = new SelfSale())
+                dlg.ShowDialog(this);
+        }
+
+        private void miHelpContents_Click(object sender, EventArgs e)
+        {
+            ShowHelp();
+        }
+
+        /// <summary>
+        /// Opens the help viewer on the help page shipped beside the program.
+        /// </summary>
+        public HtmlHelp ShowHelp()
+        {
+            HtmlHelp help = new HtmlHelp();
+            AddView(help, "Help");
+            help.Open(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help", "index.html"));
+            return help;
+        }
+
         /// <summary>
         /// Puts a view in a tab of its own and shows it.
         /// </summary>
@@ -178,6 +207,7 @@ namespace TrackerBox
             miClose.Enabled = open;
             miImport.Enabled = open;
             miView.Enabled = open;
+            miSelfSale.Enabled = open;
             Text = open ? "TrackerBox - " + Program.CurPublisher.FileName : "TrackerBox";
         }
 

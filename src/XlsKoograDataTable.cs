@@ -112,6 +112,11 @@ namespace TrackerBox
             if (curRow == null)
                 return "";
 
+            // A row with no cell in column 0 is treated as empty here and in the two search
+            // methods.
+            if (curRow.Cells[0] == null)
+                return "";
+
             Cell cell = curRow.Cells[(uint)column];
             if (cell == null)
                 return "";

@@ -43,11 +43,12 @@ namespace TrackerBox.Tests
                 string file = ImportTests.WriteXlsx(fx.PathOf("acx.xlsx"),
                     ("Summary", new[] { new object[] { "ACX" } }),
                     ("Sales Details", new[] {
-                        R(16, 1, "Content Sales Royalty Report", 9, "Jan-2020", 15, "ACX"), R(1), R(1),
-                        R(18, 1, "Product ID", 2, "Title", 3, "Author", 4, "Payee", 5, "Format", 15, "Units", 17, "Royalty Earned"),
-                        R(18, 1, "B0ACX00001", 2, "Dark Tide", 3, "Jane Roe", 4, "Pub LLC", 5, "Audiobook", 15, 3, 17, 7.5),
-                        R(18, 1, "B0ACX00002", 2, "Light Again", 3, "Jane Roe", 4, "Pub LLC", 5, "Audiobook", 15, 1, 17, 2.25),
-                        R(2, 1, "Grand Total") }));
+                        // Column 0 is an empty margin cell on every row.
+                        R(16, 0, "", 1, "Content Sales Royalty Report", 9, "Jan-2020", 15, "ACX"), R(1, 0, ""), R(1, 0, ""),
+                        R(18, 0, "", 1, "Product ID", 2, "Title", 3, "Author", 4, "Payee", 5, "Format", 15, "Units", 17, "Royalty Earned"),
+                        R(18, 0, "", 1, "B0ACX00001", 2, "Dark Tide", 3, "Jane Roe", 4, "Pub LLC", 5, "Audiobook", 15, 3, 17, 7.5),
+                        R(18, 0, "", 1, "B0ACX00002", 2, "Light Again", 3, "Jane Roe", 4, "Pub LLC", 5, "Audiobook", 15, 1, 17, 2.25),
+                        R(2, 0, "", 1, "Grand Total") }));
                 Assert.True(fx.Form.ImportFile(file));
                 var sales = fx.Sales();
                 Assert.Equal(2, sales.Count);

@@ -70,7 +70,8 @@ namespace Net.SourceForge.Koogra.Excel
     }
 
     /// <summary>
-    /// MinCol and MaxCol are the first and last cell indexes; a missing or blank cell is null.
+    /// MinCol and MaxCol are the first and last cell indexes; a missing cell is null, a blank one
+    /// holds no value.
     /// </summary>
     public class Cells
     {
@@ -89,7 +90,7 @@ namespace Net.SourceForge.Koogra.Excel
             get
             {
                 ICell cell = row.GetCell((int)index);
-                return cell == null || cell.CellType == CellType.Blank ? null : new Cell(cell);
+                return cell == null ? null : new Cell(cell);
             }
         }
     }

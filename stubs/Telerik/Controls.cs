@@ -43,6 +43,20 @@ namespace Telerik.WinControls.UI
     public class RadDateTimePicker : DateTimePicker, ISupportInitialize
     {
         public DateTime NullDate { get; set; }
+
+        /// <summary>
+        /// Text that reads as a date sets the value; other text is ignored.
+        /// </summary>
+        public override string Text
+        {
+            get { return base.Text; }
+            set
+            {
+                DateTime date;
+                if (DateTime.TryParse(value, out date)) Value = date;
+            }
+        }
+
         public string ThemeName { get; set; }
         void ISupportInitialize.BeginInit() { }
         void ISupportInitialize.EndInit() { }
