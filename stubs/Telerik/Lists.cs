@@ -47,8 +47,14 @@ namespace Telerik.WinControls.UI
         protected void TakeSelection(Func<int, bool> isSelected)
         {
             if (showing) return;
+            // Newly chosen items first, so a single-selection list never passes through "none".
             for (int i = 0; i < Items.Count; i++)
-                Items[i].Selected = isSelected(i);
+                if (Items[i].Enabled && isSelected(i))
+                    Items[i].Selected = true;
+            for (int i = 0; i < Items.Count; i++)
+                if (Items[i].Enabled && !isSelected(i))
+                    Items[i].Selected = false;
+            Show(ShowSelection);
         }
 
         protected virtual void OnItemChanged(T item)
@@ -73,9 +79,9 @@ namespace Telerik.WinControls.UI
             get { return Items.FirstOrDefault(i => i.Selected); }
             set
             {
+                if (value != null) value.Selected = true;
                 foreach (T other in Items.Where(o => o != value && o.Selected).ToList())
                     other.Selected = false;
-                if (value != null) value.Selected = true;
             }
         }
 
@@ -155,6 +161,7 @@ namespace Telerik.WinControls.UI
         {
             Controls.Add(list);
             list.SelectedIndexChanged += (s, e) => TakeSelection(list.GetSelected);
+            list.MouseUp += (s, e) => OnMouseUp(e);
         }
 
         public SelectionMode SelectionMode

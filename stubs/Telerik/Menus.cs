@@ -7,6 +7,8 @@ using Telerik.WinControls.UI;
 
 namespace Telerik.WinControls
 {
+    public enum RadDirection { Left, Right, Up, Down }
+
     public class RadItem : ToolStripMenuItem
     {
         public new DisplayStyle DisplayStyle
@@ -63,6 +65,53 @@ namespace Telerik.WinControls.UI
         public RadContextMenu(IContainer container) : base(container) { }
 
         public string ThemeName { get; set; }
+
+        public event CancelEventHandler DropDownOpening
+        {
+            add { Opening += value; }
+            remove { Opening -= value; }
+        }
+    }
+
+    public class RadDropDownMenu : ContextMenuStrip
+    {
+        public string ThemeName { get; set; }
+    }
+
+    /// <summary>
+    /// A button whose arrow drops down its items; the button itself runs DefaultItem.
+    /// </summary>
+    public class RadSplitButton : UserControl, ISupportInitialize
+    {
+        private readonly ToolStrip strip = new ToolStrip { Dock = DockStyle.Fill, GripStyle = ToolStripGripStyle.Hidden };
+        private readonly ToolStripSplitButton button = new ToolStripSplitButton();
+
+        public RadSplitButton()
+        {
+            strip.Items.Add(button);
+            Controls.Add(strip);
+            button.ButtonClick += (s, e) => DefaultItem?.PerformClick();
+        }
+
+        public ToolStripItemCollection Items { get { return button.DropDownItems; } }
+
+        public override string Text
+        {
+            get { return button.Text; }
+            set { button.Text = value; }
+        }
+
+        public RadItem DefaultItem { get; set; }
+
+        public RadDirection DropDownDirection
+        {
+            get { return button.DropDownDirection == ToolStripDropDownDirection.AboveRight ? RadDirection.Up : RadDirection.Down; }
+            set { button.DropDownDirection = value == RadDirection.Up ? ToolStripDropDownDirection.AboveRight : ToolStripDropDownDirection.BelowRight; }
+        }
+
+        public string ThemeName { get; set; }
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
     }
 
     public class RadContextMenuManager : Component

@@ -19,11 +19,21 @@ namespace Telerik.WinControls.UI
         public object Value { get; set; }
 
         /// <summary>
+        /// A disabled item keeps its selection as the code sets it; the user cannot change it.
+        /// </summary>
+        public bool Enabled { get; set; } = true;
+
+        /// <summary>
         /// The item's position in its list, -1 when it is in none.
         /// </summary>
         public int RowIndex
         {
             get { return IndexInOwner == null ? -1 : IndexInOwner(this); }
+        }
+
+        public int Index
+        {
+            get { return RowIndex; }
         }
 
         public bool Selected
@@ -68,6 +78,16 @@ namespace Telerik.WinControls.UI
         public void AddRange(params T[] items)
         {
             foreach (T item in items) Add(item);
+        }
+
+        /// <summary>
+        /// The position of the first item with that text, -1 when there is none.
+        /// </summary>
+        public int IndexOf(string text)
+        {
+            for (int i = 0; i < Count; i++)
+                if (this[i].Text == text) return i;
+            return -1;
         }
 
         private void Attach(T item)
