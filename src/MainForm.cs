@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
 
@@ -20,6 +21,8 @@ namespace TrackerBox
         private ToolStripMenuItem miView;
         private ToolStripMenuItem miHome;
         private ToolStripMenuItem miSelfSale;
+        private ToolStripMenuItem miReports;
+        private ToolStripMenuItem miCloseView;
         private ToolStripMenuItem miHelp;
         private ToolStripMenuItem miHelpContents;
         private TabControl tabViews;
@@ -45,15 +48,22 @@ namespace TrackerBox
             miHome = new ToolStripMenuItem("&Home", null, miHome_Click);
             miSelfSale = new ToolStripMenuItem("&Self Sale...", null, miSelfSale_Click);
             miHelp = new ToolStripMenuItem("&Help");
+            miReports = new ToolStripMenuItem("&Reports");
+            miCloseView = new ToolStripMenuItem("&Close View", null, miCloseView_Click, Keys.Control | Keys.W);
+            foreach (ReportView.ReportType type in Enum.GetValues(typeof(ReportView.ReportType)))
+            {
+                if (type != ReportView.ReportType.None)
+                    miReports.DropDownItems.Add(new ToolStripMenuItem(ReportMenuText(type), null, (s, e) => ShowReport(type)));
+            }
             miHelpContents = new ToolStripMenuItem("TrackerBox &Help", null, miHelpContents_Click);
             tabViews = new TabControl();
             statusStrip1 = new StatusStrip();
             progressBar = new ToolStripProgressBar();
 
             miFile.DropDownItems.AddRange(new ToolStripItem[] { miNew, miOpen, miClose, new ToolStripSeparator(), miImport, miSelfSale, new ToolStripSeparator(), miExit });
-            miView.DropDownItems.Add(miHome);
+            miView.DropDownItems.AddRange(new ToolStripItem[] { miHome, miCloseView });
             miHelp.DropDownItems.Add(miHelpContents);
-            menuStrip1.Items.AddRange(new ToolStripItem[] { miFile, miView, miHelp });
+            menuStrip1.Items.AddRange(new ToolStripItem[] { miFile, miView, miReports, miHelp });
             tabViews.Dock = DockStyle.Fill;
             progressBar.Visible = false;
             statusStrip1.Items.Add(progressBar);
@@ -174,6 +184,55 @@ namespace TrackerBox
             return help;
         }
 
+        private static string ReportMenuText(ReportView.ReportType type)
+        {
+            switch (type)
+            {
+                case ReportView.ReportType.Detail: return "Detail";
+                case ReportView.ReportType.NetUnits: return "Net Units Summary";
+                case ReportView.ReportType.NetIncome: return "Net Income Summary";
+                case ReportView.ReportType.MonthUnits: return "Net Units by Month";
+                case ReportView.ReportType.MonthIncome: return "Net Income by Month";
+                case ReportView.ReportType.MonthTitleUnits: return "Net Units by Month and Title";
+                case ReportView.ReportType.MonthTitleIncome: return "Net Income by Month and Title";
+                case ReportView.ReportType.MonthTitleVendorUnits: return "Net Units by Month, Title and Vendor";
+                default: return "Net Income by Month, Title and Vendor";
+            }
+        }
+
+        /// <summary>
+        /// Opens the report in a view of its own.
+        /// </summary>
+        public ReportView ShowReport(ReportView.ReportType type)
+        {
+            ReportView view = new ReportView();
+            TabPage page = AddView(view, ReportMenuText(type));
+            view.ShowReport(type);
+            page.Text = view.ReportName;
+            return view;
+        }
+
+        private void miCloseView_Click(object sender, EventArgs e)
+        {
+            if (tabViews.SelectedTab != null)
+                CloseView(tabViews.SelectedTab);
+        }
+
+        /// <summary>
+        /// Closes a view's tab; a report lets go of the publisher first.
+        /// </summary>
+        public void CloseView(TabPage page)
+        {
+            foreach (Control view in page.Controls)
+            {
+                (view as ReportView)?.Unload();
+                if (view == homePage)
+                    homePage = null;
+            }
+            tabViews.TabPages.Remove(page);
+            page.Dispose();
+        }
+
         /// <summary>
         /// Puts a view in a tab of its own and shows it.
         /// </summary>
@@ -189,10 +248,8 @@ namespace TrackerBox
 
         public void CloseFile()
         {
-            foreach (TabPage page in tabViews.TabPages)
-                page.Dispose();
-            tabViews.TabPages.Clear();
-            homePage = null;
+            while (tabViews.TabPages.Count > 0)
+                CloseView(tabViews.TabPages[0]);
             if (Program.CurPublisher != null)
             {
                 Program.CurPublisher.Close();
@@ -208,6 +265,7 @@ namespace TrackerBox
             miImport.Enabled = open;
             miView.Enabled = open;
             miSelfSale.Enabled = open;
+            miReports.Enabled = open;
             Text = open ? "TrackerBox - " + Program.CurPublisher.FileName : "TrackerBox";
         }
 
@@ -312,6 +370,14 @@ namespace TrackerBox
         public void UpdateReports()
         {
             homePage?.UpdateReports();
+            foreach (TabPage page in tabViews.TabPages)
+            {
+                foreach (ReportView view in page.Controls.OfType<ReportView>())
+                {
+                    view.UpdateCombos();
+                    view.RerunReport();
+                }
+            }
         }
     }
 }

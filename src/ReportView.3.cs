@@ -10,8 +10,6 @@ using FileHelpers;
 using System.Collections;
 using Telerik.WinControls.Data;
 using Telerik.Windows.Documents.Spreadsheet.Model;
-using Telerik.Windows.Documents.Spreadsheet.FormatProviders.OpenXml.Xlsx;
-using LicenseReport;
 
 namespace TrackerBox
 {
@@ -312,9 +310,9 @@ namespace TrackerBox
             DateTime lastMonth = DateTime.MinValue;
             foreach (GridViewRowInfo record in radGridView1.Rows)
             {
-                DateTime currentMonth = (DateTime)record.Cells["Month"].Value;
-                if (currentMonth < firstMonth) firstMonth = currentMonth;
-                if (currentMonth > lastMonth) lastMonth = currentMonth;
+                DateTime recordMonth = (DateTime)record.Cells["Month"].Value;
+                if (recordMonth < firstMonth) firstMonth = recordMonth;
+                if (recordMonth > lastMonth) lastMonth = recordMonth;
             }
             if (firstMonth == lastMonth)
             {

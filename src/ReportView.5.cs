@@ -7,27 +7,17 @@ using System.Text;
 using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
-using Telerik.WinControls.UI.Docking;
-using Metadata = TrackerPublisher.Metadata;
 using Net.SourceForge.Koogra;
-using TrackerLibrary.Messages;
-using TrackerLibrary.Commands;
 using NPOI.SS.UserModel;
 using System.IO;
-using Telerik.WinControls.Examples.GridView;
 using Telerik.WinControls.UI.Data;
 using Telerik.WinControls.UI.Export;
 using Telerik.WinControls.Data;
 using Telerik.WinControls.Export;
-using BookTrackerLibrary;
-using BookTrackerLibrary.Messaging;
 using System.Windows.Forms.DataVisualization.Charting;
 using Telerik.WinControls.Export;
 using Telerik.WinControls.UI.Export;
 using Telerik.WinControls.UI.Export.CSV;
-using Telerik.Windows.Documents.Spreadsheet.Theming;
-using BookTrackerLibrary.Importing;
-using TrackerLibrary.Importing;
 
 namespace TrackerBox
 {
@@ -740,7 +730,7 @@ namespace TrackerBox
         {
             triggerRerunReport = false;
             if (LoadingFilterSelections) return;
-            if (mReportId == ReportType.Unknown)
+            if (mReportId == ReportType.None)
                 return;
             // Lets pending UI events finish, so the selection reads below see the final list
             // state.

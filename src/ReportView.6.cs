@@ -256,7 +256,7 @@ namespace TrackerBox
             GridViewSelectedRowsCollection rows = this.radGridView1.SelectedRows;
             if (rows.Count > 0)
             {
-                int id = (int)(rows[0].Cells["id"].Value);
+                int id = (int)(rows[0].Cells["ID"].Value);
 
                 SalesRecord s = Program.CurPublisher.GetSalesRecord(id);
                 if (s != null)
@@ -285,7 +285,7 @@ namespace TrackerBox
                 // The dialog edits only the first selected row, even when several are selected.
                 PublisherRoyaltyImporter importer = new PublisherRoyaltyImporter(true);
 
-                int id = (int)(rows[0].Cells["id"].Value);
+                int id = (int)(rows[0].Cells["ID"].Value);
                 importer.EditingRecord = Program.CurPublisher.GetSalesRecord(id);
                 importer.ShowDialog();
             }
@@ -325,7 +325,7 @@ namespace TrackerBox
                     SQLiteTransaction T = Program.CurPublisher.Connection.BeginTransaction();
                     foreach (GridViewRowInfo row in rows)
                     {
-                        object id = row.Cells["id"].Value;
+                        object id = row.Cells["ID"].Value;
                         string deleteCommand = @"delete from sales where id=@id";
                         SQLiteCommand C = Program.CurPublisher.Connection.CreateCommand();
                         C.CommandText = deleteCommand;

@@ -13,6 +13,15 @@ namespace TrackerBox
         public const int VENDOR_TYPE_RETAIL = 0;
         public const int VENDOR_TYPE_PUBLISHER = 1;
         public const int VENDOR_TYPE_ALIAS = 2;
+
+        /// <summary>
+        /// Names for VendorType values: an aggregator is a head vendor that related vendors are
+        /// aliased to.
+        /// </summary>
+        public static class eVendorType
+        {
+            public const int Aggregator = VENDOR_TYPE_ALIAS;
+        }
  
         private string mName;
         private int mId = 0;

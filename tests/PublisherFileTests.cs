@@ -86,5 +86,35 @@ namespace TrackerBox.Tests
                 Assert.Equal("(Overdrive: CAD)", sale.RoyaltyRate);
             }
         }
+
+        [Fact]
+        public void AliasEditionAndGooglePlayCallsWork()
+        {
+            using (ProgramFixture fx = new ProgramFixture())
+            {
+                Publisher pub = fx.Publisher;
+                Author jane = pub.AddAuthor("Jane Roe");
+                Title dark = pub.AddTitle("Dark Tide", "D1", "", jane.ID);
+                Title darkUK = pub.AddTitle("Dark Tide (UK)", "D2", "", jane.ID);
+                Vendor google = pub.GetVendor("Google Play", "USD");
+                pub.InsertSalesRecord(new SalesRecord(darkUK.ID, google.ID, "D2", "", new DateTime(2020, 1, 31), 1, 0, 1, 2m, "USD", "", 1));
+
+                // An alias made and committed moves the title's sales under its head title.
+                pub.GetTitle(darkUK.ID).Alias = dark.ID;
+                pub.CommitTitleAliasChanges();
+                Assert.Equal(dark.ID, pub.GetSalesRecord(1).TitleAliasID);
+
+                Edition paper = pub.AddEdition(dark.ID, "", "978-1-2345-6789-7", pub.GetEditionTypeId(Publisher.EDITION_TRADE_PAPER));
+                Assert.Equal(paper.ID, pub.AddEdition(dark.ID, "", "978-1-2345-6789-7").ID);
+                paper.Type = pub.GetEditionTypeId(Publisher.EDITION_HARDCOVER);
+                pub.UpdateEdition(paper);
+                Assert.Equal(Publisher.EDITION_HARDCOVER, pub.EditionTypes[pub.GetEditions(dark.ID).Single(e => e.ISBN != "").Type]);
+
+                Assert.True(pub.HasGooglePlayRecords());
+                pub.DeleteGooglePlayRecords();
+                Assert.Empty(fx.Sales());
+                Assert.Empty(fx.Form.Messages);
+            }
+        }
     }
 }

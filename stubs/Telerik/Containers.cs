@@ -36,6 +36,20 @@ namespace Telerik.WinControls.UI
 
     public class RadPageView : TabControl, ISupportInitialize
     {
+        /// <summary>
+        /// When the shown page is removed, the page that takes its place is shown.
+        /// </summary>
+        protected override void OnControlRemoved(ControlEventArgs e)
+        {
+            base.OnControlRemoved(e);
+            int shown = SelectedIndex;
+            if (shown >= 0)
+            {
+                SelectedIndex = -1;
+                SelectedIndex = shown;
+            }
+        }
+
         public TabPageCollection Pages { get { return TabPages; } }
 
         public RadPageViewPage SelectedPage

@@ -45,6 +45,15 @@ namespace Telerik.WinControls.UI
         public DateTime NullDate { get; set; }
 
         /// <summary>
+        /// A date outside MinDate to MaxDate, such as an unset one, shows as the nearest bound.
+        /// </summary>
+        public new DateTime Value
+        {
+            get { return base.Value; }
+            set { base.Value = value < MinDate ? MinDate : value > MaxDate ? MaxDate : value; }
+        }
+
+        /// <summary>
         /// Text that reads as a date sets the value; other text is ignored.
         /// </summary>
         public override string Text

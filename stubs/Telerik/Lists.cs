@@ -191,10 +191,26 @@ namespace Telerik.WinControls.UI
                     list.SetSelected(i, Items[i].Selected);
         }
 
+        private bool raisingItemsChanged;
+
+        /// <summary>
+        /// Selections that a SelectedItemsChanged handler makes itself are not reported to it again.
+        /// </summary>
         protected override void OnItemChanged(RadListDataItem item)
         {
             base.OnItemChanged(item);
-            SelectedItemsChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(item.Selected ? NotifyCollectionChangedAction.Add : NotifyCollectionChangedAction.Remove, item));
+            if (!raisingItemsChanged)
+            {
+                raisingItemsChanged = true;
+                try
+                {
+                    SelectedItemsChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(item.Selected ? NotifyCollectionChangedAction.Add : NotifyCollectionChangedAction.Remove, item));
+                }
+                finally
+                {
+                    raisingItemsChanged = false;
+                }
+            }
             SelectedIndexChanged?.Invoke(this, new PositionChangedEventArgs(SelectedIndex));
         }
     }
