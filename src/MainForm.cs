@@ -47,7 +47,6 @@ namespace TrackerBox
             miView = new ToolStripMenuItem("&View");
             miHome = new ToolStripMenuItem("&Home", null, miHome_Click);
             miSelfSale = new ToolStripMenuItem("&Self Sale...", null, miSelfSale_Click);
-            miHelp = new ToolStripMenuItem("&Help");
             miReports = new ToolStripMenuItem("&Reports");
             miCloseView = new ToolStripMenuItem("&Close View", null, miCloseView_Click, Keys.Control | Keys.W);
             foreach (ReportView.ReportType type in Enum.GetValues(typeof(ReportView.ReportType)))
@@ -55,6 +54,7 @@ namespace TrackerBox
                 if (type != ReportView.ReportType.None)
                     miReports.DropDownItems.Add(new ToolStripMenuItem(ReportMenuText(type), null, (s, e) => ShowReport(type)));
             }
+            miHelp = new ToolStripMenuItem("&Help");
             miHelpContents = new ToolStripMenuItem("TrackerBox &Help", null, miHelpContents_Click);
             tabViews = new TabControl();
             statusStrip1 = new StatusStrip();
@@ -263,7 +263,7 @@ namespace TrackerBox
             bool open = Program.CurPublisher != null;
             miClose.Enabled = open;
             miImport.Enabled = open;
-            miView.Enabled = open;
+            miHome.Enabled = open;
             miSelfSale.Enabled = open;
             miReports.Enabled = open;
             Text = open ? "TrackerBox - " + Program.CurPublisher.FileName : "TrackerBox";

@@ -135,5 +135,27 @@ namespace TrackerBox.Tests
                 Assert.Single(filters.Items);
             }
         }
+
+        [Fact]
+        public void ChartPagesStepThroughTheSeries()
+        {
+            using (ReportFixture fx = new ReportFixture())
+            {
+                ReportView view = fx.Form.ShowReport(ReportView.ReportType.MonthTitleUnits);
+                RadCommandBar pager = ReportFixture.Find<RadCommandBar>(view, "radCommandBar1");
+                Assert.False(pager.Visible);
+                view.MaxSeriesPerChart = 1;
+                ReportFixture.Find<RadButton>(view, "btnRefresh").PerformClick();
+                Assert.True(pager.Visible);
+                Assert.Equal("Dark Tide(Jane Roe)=3,2", string.Join(";", ReportFixture.Series(view)));
+                ToolStripItem previous = pager.Items["btnPreviousPage"], next = pager.Items["btnNextPage"];
+                Assert.False(previous.Enabled);
+                next.PerformClick();
+                Assert.Equal("Light(Jane Roe)=1,5", string.Join(";", ReportFixture.Series(view)));
+                Assert.False(next.Enabled);
+                previous.PerformClick();
+                Assert.Equal("Dark Tide(Jane Roe)=3,2", string.Join(";", ReportFixture.Series(view)));
+            }
+        }
     }
 }
