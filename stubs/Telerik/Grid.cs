@@ -113,25 +113,25 @@ namespace Telerik.WinControls.UI
         }
 
         /// <summary>
-        /// The text of each item of a summary row over all rows: its aggregate put into its format,
-        /// after GroupSummaryEvaluate had its say.
+        /// A summary row's line under the shown columns: each item's aggregate over all rows, put
+        /// into its format after GroupSummaryEvaluate had its say, in its column's place.
         /// </summary>
-        public List<string> SummaryTexts(GridViewSummaryRowItem summaryRow)
+        internal string[] SummaryCells(GridViewSummaryRowItem summaryRow, List<GridViewDataColumn> shown)
         {
-            List<string> texts = new List<string>();
+            string[] cells = shown.Select(c => "").ToArray();
             foreach (GridViewSummaryItem item in summaryRow)
             {
-                GridViewDataColumn col = Columns[item.Name];
                 decimal sum = 0;
-                if (col != null)
+                if (Columns[item.Name] != null)
                     foreach (GridViewRowInfo row in Rows)
                         if (row.Cells[item.Name].Value != null)
                             sum += Convert.ToDecimal(row.Cells[item.Name].Value, CultureInfo.InvariantCulture);
                 GroupSummaryEvaluationEventArgs e = new GroupSummaryEvaluationEventArgs(sum, null, item) { FormatString = item.FormatString };
                 GroupSummaryEvaluate?.Invoke(this, e);
-                texts.Add(string.Format(e.FormatString, e.Value));
+                int at = shown.FindIndex(c => c.Name == item.Name);
+                if (at >= 0) cells[at] = string.Format(e.FormatString, e.Value);
             }
-            return texts;
+            return cells;
         }
 
         internal void RefreshView()
@@ -160,14 +160,7 @@ namespace Telerik.WinControls.UI
                 }
                 foreach (GridViewSummaryRowItem summaryRow in SummaryRowsBottom)
                 {
-                    List<string> texts = SummaryTexts(summaryRow);
-                    object[] cells = new object[shown.Count];
-                    for (int i = 0; i < summaryRow.Count; i++)
-                    {
-                        int at = shown.FindIndex(c => c.Name == summaryRow[i].Name);
-                        if (at >= 0) cells[at] = texts[i];
-                    }
-                    int index = view.Rows.Add(cells);
+                    int index = view.Rows.Add(SummaryCells(summaryRow, shown));
                     view.Rows[index].DefaultCellStyle.Font = new Font(view.Font, FontStyle.Bold);
                 }
             }

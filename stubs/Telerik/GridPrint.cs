@@ -24,16 +24,7 @@ namespace Telerik.WinControls.UI
             lines.AddRange(OrderedRows().Select(r => shown.Select(c => c.FormatValue(r.Cells[c.Name].Value)).ToArray()));
             int dataEnd = lines.Count;
             foreach (GridViewSummaryRowItem summaryRow in SummaryRowsBottom)
-            {
-                List<string> texts = SummaryTexts(summaryRow);
-                string[] cells = shown.Select(c => "").ToArray();
-                for (int i = 0; i < summaryRow.Count; i++)
-                {
-                    int at = shown.FindIndex(c => c.Name == summaryRow[i].Name);
-                    if (at >= 0) cells[at] = texts[i];
-                }
-                lines.Add(cells);
-            }
+                lines.Add(SummaryCells(summaryRow, shown));
 
             int next = 1;
             float[] widths = null;
