@@ -66,19 +66,30 @@ namespace TrackerBox
 		}
 
 		/// <summary>
+		/// Every region the machine knows, the US first so that "$" reads as USD; built once, as
+		/// importers read a currency on every row.
+		/// </summary>
+		static readonly List<RegionInfo> regions = LoadRegions();
+
+		static List<RegionInfo> LoadRegions()
+		{
+			List<RegionInfo> list = new List<RegionInfo> { new RegionInfo("US") };
+			foreach (CultureInfo ci in CultureInfo.GetCultures(CultureTypes.SpecificCultures)) {
+				try {
+					list.Add(new RegionInfo(ci.Name));
+				} catch (ArgumentException) {
+				}
+			}
+			return list;
+		}
+
+		/// <summary>
 		/// The ISO code of a currency given by its code, English name or symbol, e.g. "US Dollar"
 		/// or "$" gives "USD". Text that names no currency is returned trimmed.
 		/// </summary>
 		public static string CurrencyFromString(string currency)
 		{
 			string s = currency.Trim();
-			List<RegionInfo> regions = new List<RegionInfo> { new RegionInfo("US") };
-			foreach (CultureInfo ci in CultureInfo.GetCultures(CultureTypes.SpecificCultures)) {
-				try {
-					regions.Add(new RegionInfo(ci.Name));
-				} catch (ArgumentException) {
-				}
-			}
 			foreach (RegionInfo r in regions) {
 				if (string.Equals(s, r.ISOCurrencySymbol, StringComparison.OrdinalIgnoreCase))
 					return r.ISOCurrencySymbol;
