@@ -10,11 +10,6 @@ namespace TrackerBox.Tests
 {
     public class HomePageTests
     {
-        static T Find<T>(Control root, string name) where T : Control
-        {
-            return (T)root.Controls.Find(name, true).Single();
-        }
-
         static string Points(Chart chart)
         {
             return string.Join("; ", chart.Series.SelectMany(s => s.Points.Select(p => p.AxisLabel + "=" + p.YValues[0])));
@@ -39,17 +34,17 @@ namespace TrackerBox.Tests
                 fx.Form.UpdateReports();
 
                 HomePage home = fx.Form.Controls.Find("HomePage", true).OfType<HomePage>().Single();
-                Chart titles = Find<Chart>(home, "chartTopTenSales");
-                Chart vendors = Find<Chart>(home, "chartTopVendors");
-                Chart trend = Find<Chart>(home, "chartSalesTrend");
+                Chart titles = ReportFixture.Find<Chart>(home, "chartTopTenSales");
+                Chart vendors = ReportFixture.Find<Chart>(home, "chartTopVendors");
+                Chart trend = ReportFixture.Find<Chart>(home, "chartSalesTrend");
                 // All time, sales only: best seller drawn last, so it is on top.
                 Assert.Equal("Dark Tide=3; Light=5", Points(titles));
                 Assert.Equal("Amazon Kindle: US=3; Kobo: CA=5", Points(vendors));
                 Assert.Equal("Jan-2020=5; " + lastYear.ToString("MMM-yyyy") + "=3", Points(trend));
 
-                Find<RadDropDownList>(home, "listDateRange").SelectedIndex = 2;
+                ReportFixture.Find<RadDropDownList>(home, "listDateRange").SelectedIndex = 2;
                 Assert.Equal("Dark Tide=3", Points(titles));
-                RadCheckedDropDownList types = Find<RadCheckedDropDownList>(home, "lstTransactionType");
+                RadCheckedDropDownList types = ReportFixture.Find<RadCheckedDropDownList>(home, "lstTransactionType");
                 types.Items[1].Checked = true;
                 Assert.Equal("Dark Tide=3; Light=4", Points(titles));
                 Assert.Equal(lastYear.ToString("MMM-yyyy") + "=7", Points(trend));
@@ -63,10 +58,10 @@ namespace TrackerBox.Tests
                 fx.Form.CloseFile();
                 Assert.True(fx.Form.OpenFile(fx.PathOf("books.tbx")));
                 home = fx.Form.Controls.Find("HomePage", true).OfType<HomePage>().Single();
-                Assert.Equal(2, Find<RadDropDownList>(home, "listDateRange").SelectedIndex);
-                Assert.Equal(new[] { false, true, false, false, false }, Find<RadCheckedDropDownList>(home, "lstTransactionType").Items.Select(i => i.Checked));
-                Assert.True(((RadMenuItem)Find<Chart>(home, "chartTopVendors").ContextMenuStrip.Items[0]).IsChecked);
-                Assert.Equal("Amazon Kindle=4", Points(Find<Chart>(home, "chartTopVendors")));
+                Assert.Equal(2, ReportFixture.Find<RadDropDownList>(home, "listDateRange").SelectedIndex);
+                Assert.Equal(new[] { false, true, false, false, false }, ReportFixture.Find<RadCheckedDropDownList>(home, "lstTransactionType").Items.Select(i => i.Checked));
+                Assert.True(((RadMenuItem)ReportFixture.Find<Chart>(home, "chartTopVendors").ContextMenuStrip.Items[0]).IsChecked);
+                Assert.Equal("Amazon Kindle=4", Points(ReportFixture.Find<Chart>(home, "chartTopVendors")));
                 Assert.Empty(fx.Form.Messages);
             }
         }
