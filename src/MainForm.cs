@@ -229,6 +229,9 @@ namespace TrackerBox
                 if (view == homePage)
                     homePage = null;
             }
+            // The focus leaves the page first: Mono's tab control fails to focus a removed page.
+            if (page.Contains(ActiveControl))
+                ActiveControl = tabViews;
             tabViews.TabPages.Remove(page);
             page.Dispose();
         }
@@ -312,7 +315,17 @@ namespace TrackerBox
             {
                 // Each importer reads from the first row, whatever row the last one left.
                 RewindTables(dc);
-                if (!importer.IsReportType(dc))
+                bool recognised = false;
+                try
+                {
+                    recognised = importer.IsReportType(dc);
+                }
+                catch (Exception ex)
+                {
+                    // A check that cannot read the file (an empty one has no row) does not recognise it.
+                    Program.WriteException(ex);
+                }
+                if (!recognised)
                     continue;
                 if (!importer.IsLicensed())
                 {

@@ -279,6 +279,8 @@ namespace TrackerBox
 
             mSettings.CreateSetting("GooglePlayIncomeColumn", true.ToString());
             mSettings.CreateSetting("version", mCurDBVersion.ToString());
+            mOpen = true;
+            mSettings.CreateSetting("open", mOpen.ToString());
 
             LoadVendors();
             LoadAuthors();

@@ -151,6 +151,10 @@ namespace TrackerBox.Tests
                 Assert.False(fx.Form.ImportFile(ProgramFixture.Data("unknown.csv")));
                 Assert.Contains("does not recognise", fx.Form.Messages.Single());
 
+                File.WriteAllText(fx.PathOf("empty.csv"), "");
+                Assert.False(fx.Form.ImportFile(fx.PathOf("empty.csv")));
+                Assert.Contains("does not recognise", fx.Form.Messages.Last());
+
                 Assert.False(fx.Form.ImportFile(ProgramFixture.Data("vearsa.csv")));
                 Assert.Contains("licence", fx.Form.Messages.Last());
                 Assert.Empty(fx.Sales());

@@ -31,14 +31,12 @@ namespace TrackerBox.Tests
         }
 
         [Fact]
-        public void FileLeftOpenAsksAndCancelKeepsItClosed()
+        public void NewFileLeftOpenAsksAndCancelKeepsItClosed()
         {
             using (ProgramFixture fx = new ProgramFixture())
             {
                 string file = fx.PathOf("books.tbx");
-                fx.Form.CloseFile();
-                Assert.True(fx.Form.OpenFile(file));
-                // A second instance finds the open flag set.
+                // A second instance finds the open flag that New set.
                 Publisher other = new Publisher();
                 fx.Form.Answer = DialogResult.Cancel;
                 Assert.False(other.Open(file));

@@ -157,5 +157,21 @@ namespace TrackerBox.Tests
                 Assert.Equal("Dark Tide(Jane Roe)=3,2", string.Join(";", ReportFixture.Series(view)));
             }
         }
+
+        [Fact]
+        public void ClosingAViewThatHoldsTheFocusKeepsTheProgram()
+        {
+            using (ReportFixture fx = new ReportFixture())
+            {
+                ReportView view = fx.Form.ShowReport(ReportView.ReportType.Detail);
+                TabPage page = (TabPage)view.Parent;
+                ReportFixture.Find<RadListControl>(view, "lstVendor").Focus();
+                Assert.True(page.ContainsFocus);
+                fx.Form.CloseView(page);
+                Application.DoEvents();
+                Assert.True(page.IsDisposed);
+                Assert.NotNull(Program.CurPublisher);
+            }
+        }
     }
 }
