@@ -19,13 +19,26 @@ namespace Telerik.WinControls.UI
 
     public partial class RadGridView : UserControl, ISupportInitialize
     {
-        private readonly DataGridView view = new DataGridView
+        private readonly DataGridView view = new GridView
         {
             Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false,
             AutoGenerateColumns = false, RowHeadersVisible = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect,
             AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells
         };
         private int deferred;
+
+        /// <summary>
+        /// A right-click on a selected row keeps the selection, for the context menu to act on.
+        /// </summary>
+        private sealed class GridView : DataGridView
+        {
+            protected override void OnMouseDown(MouseEventArgs e)
+            {
+                int row = HitTest(e.X, e.Y).RowIndex;
+                if (e.Button != MouseButtons.Right || row < 0 || !Rows[row].Selected)
+                    base.OnMouseDown(e);
+            }
+        }
 
         public RadGridView()
         {
