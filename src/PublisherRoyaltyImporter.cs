@@ -30,12 +30,34 @@ namespace TrackerBox
         {
             mEditing = editing;
             InitializeComponent();
+            FillTitles(lstTitle, lstEdition);
+        }
+
+        /// <summary>
+        /// Lists the open file's titles, and keeps the edition list to the chosen title's editions.
+        /// The Self Sale dialog fills its lists the same way.
+        /// </summary>
+        internal static void FillTitles(RadDropDownList lstTitle, RadDropDownList lstEdition)
+        {
             foreach (Title title in Program.CurPublisher.GetTitles())
             {
                 if (title.ID != 0)
                     lstTitle.Items.Add(new RadListDataItem(title.Name, title));
             }
-            lstTitle.SelectedIndexChanged += lstTitle_SelectedIndexChanged;
+            lstTitle.SelectedIndexChanged += (sender, e) =>
+            {
+                lstEdition.Items.Clear();
+                Title title = lstTitle.SelectedValue as Title;
+                if (title == null)
+                    return;
+                foreach (Edition ed in Program.CurPublisher.GetEditions(title.ID))
+                {
+                    string type = Program.CurPublisher.EditionTypes.ContainsKey(ed.Type) ? Program.CurPublisher.EditionTypes[ed.Type] : "";
+                    lstEdition.Items.Add(new RadListDataItem(type + " " + ed.ISBN + " " + ed.VBID, ed));
+                }
+                if (lstEdition.Items.Count > 0)
+                    lstEdition.SelectedIndex = 0;
+            };
         }
 
         /// <summary>
@@ -64,21 +86,6 @@ namespace TrackerBox
                 txtNetIncome.Text = value.NetIncome.ToString(CultureInfo.CurrentCulture);
                 txtCurrency.Text = value.Currency;
             }
-        }
-
-        private void lstTitle_SelectedIndexChanged(object sender, Telerik.WinControls.UI.Data.PositionChangedEventArgs e)
-        {
-            lstEdition.Items.Clear();
-            Title title = lstTitle.SelectedValue as Title;
-            if (title == null)
-                return;
-            foreach (Edition ed in Program.CurPublisher.GetEditions(title.ID))
-            {
-                string type = Program.CurPublisher.EditionTypes.ContainsKey(ed.Type) ? Program.CurPublisher.EditionTypes[ed.Type] : "";
-                lstEdition.Items.Add(new RadListDataItem(type + " " + ed.ISBN + " " + ed.VBID, ed));
-            }
-            if (lstEdition.Items.Count > 0)
-                lstEdition.SelectedIndex = 0;
         }
 
         private void btnOk_Click(object sender, EventArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
@@ -41,6 +42,62 @@ namespace TrackerBox {
             : base() {
             // Must run first in the constructor, since the controls do not exist before it.
             InitializeComponent();
+            this.radDateTimePicker1.Value = DateTime.Today;
+            foreach (Vendor vendor in Program.CurPublisher.GetVendors()) {
+                if (vendor.VendorType == Vendor.VENDOR_TYPE_PUBLISHER)
+                    this.lstCustomer.Items.Add(new RadListDataItem(vendor.Name, vendor));
+            }
+            PublisherRoyaltyImporter.FillTitles(this.lstTitle, this.lstEdition);
+            this.radButton1.DialogResult = DialogResult.Cancel;
+            this.CancelButton = this.radButton1;
+            this.radButton2.Click += (sender, e) => {
+                if (SaveSale()) {
+                    DialogResult = DialogResult.OK;
+                    Close();
+                }
+            };
+            this.radButton3.Click += (sender, e) => {
+                if (SaveSale()) {
+                    foreach (RadTextBox box in new[] { txtQuantity, txtRetailPrice, txtDiscount, txtInventoryCost, txtShippingCost, txtNetIncome })
+                        box.Text = "";
+                }
+            };
+        }
+
+        /// <summary>
+        /// An empty amount counts as 0; false when the text is not a number.
+        /// </summary>
+        private static bool TryAmount(RadTextBox box, out decimal amount) {
+            amount = 0;
+            return box.Text.Trim() == "" || decimal.TryParse(box.Text, NumberStyles.Number, CultureInfo.CurrentCulture, out amount);
+        }
+
+        /// <summary>
+        /// Stores the sale as one record under the customer, a publisher-type vendor in the file's
+        /// default currency (USD). An empty Net Income is worked out from the quantity, price,
+        /// discount (a percentage) and costs. Nothing is stored when a field is missing or not a number.
+        /// </summary>
+        private bool SaveSale() {
+            int quantity;
+            decimal retailPrice, discount, inventoryCost, shippingCost, netIncome;
+            Title title = lstTitle.SelectedValue as Title;
+            Edition edition = lstEdition.SelectedValue as Edition;
+            string customer = lstCustomer.Text.Trim();
+            if (title == null || edition == null || customer == "" || !int.TryParse(txtQuantity.Text, out quantity)
+                || !TryAmount(txtRetailPrice, out retailPrice) || !TryAmount(txtDiscount, out discount)
+                || !TryAmount(txtInventoryCost, out inventoryCost) || !TryAmount(txtShippingCost, out shippingCost)
+                || !TryAmount(txtNetIncome, out netIncome)) {
+                Program.MainForm.ShowMessageBox("Please choose a customer, title and edition, enter a whole number quantity, and enter the amounts as numbers.", "Self Sale", MessageBoxButtons.OK);
+                return false;
+            }
+            if (txtNetIncome.Text.Trim() == "")
+                netIncome = quantity * retailPrice * (100 - discount) / 100 - inventoryCost - shippingCost;
+
+            Vendor vendor = Program.CurPublisher.GetVendor(customer, "USD", Vendor.VENDOR_TYPE_PUBLISHER);
+            Program.CurPublisher.InsertSalesRecord(new SalesRecord(title.ID, vendor.ID, edition.VBID, edition.ISBN, radDateTimePicker1.Value.Date,
+                quantity, 0, quantity, netIncome, "USD", "", edition.Type, SalesRecord.Sale));
+            Program.MainForm.UpdateReports();
+            return true;
         }
 
         protected override void Dispose(bool disposing) {
