@@ -1,6 +1,5 @@
 // Stand-in for System.Windows.Forms.DataVisualization.Charting (Mono's assembly is an empty shell).
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 
 namespace System.Windows.Forms.DataVisualization.Charting
@@ -31,16 +30,19 @@ namespace System.Windows.Forms.DataVisualization.Charting
             }
         }
 
+        /// <summary>
+        /// Paints the chart at its on-screen shape, as large as the margins allow, in points: Mono's printer graphics
+        /// place text in points whatever the page unit, so in hundredths of an inch (the page's own unit) every label
+        /// would stand 100/72 times as far from the page corner as the lines and bars.
+        /// </summary>
         void PrintPage(object sender, PrintPageEventArgs e)
         {
+            const float pointsPerHundredth = 0.72f;
             Size size = chart.ClientSize.Width > 0 && chart.ClientSize.Height > 0 ? chart.ClientSize : new Size(800, 500);
             Rectangle margins = e.MarginBounds;
-            float scale = Math.Min((float)margins.Width / size.Width, (float)margins.Height / size.Height);
-            GraphicsState state = e.Graphics.Save();
-            e.Graphics.TranslateTransform(margins.Left, margins.Top);
-            e.Graphics.ScaleTransform(scale, scale);
-            chart.PaintChart(e.Graphics, new Rectangle(Point.Empty, size), null);
-            e.Graphics.Restore(state);
+            float scale = pointsPerHundredth * Math.Min((float)margins.Width / size.Width, (float)margins.Height / size.Height);
+            e.Graphics.PageUnit = GraphicsUnit.Point;
+            chart.PaintChart(e.Graphics, Rectangle.Round(new RectangleF(margins.Left * pointsPerHundredth, margins.Top * pointsPerHundredth, size.Width * scale, size.Height * scale)), null);
             e.HasMorePages = false;
         }
     }
