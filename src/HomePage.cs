@@ -353,7 +353,8 @@ namespace TrackerBox
             }
             finally
             {
-                salesData.Close();
+                if (salesData != null)
+                    salesData.Close();
             }
 
             data.Sort(new NetSalesSorter<SalesReport>());
@@ -450,7 +451,8 @@ namespace TrackerBox
             }
             finally
             {
-                salesData.Close();
+                if (salesData != null)
+                    salesData.Close();
             }
 
             data.Sort(new NetSalesSorter<SalesReport>());
@@ -557,7 +559,8 @@ namespace TrackerBox
             }
             finally
             {
-                salesData.Close();
+                if (salesData != null)
+                    salesData.Close();
             }
 
             data.Sort(new DateSorter<SalesReport>());

@@ -250,8 +250,8 @@ namespace TrackerBox
             {
                 chart1.Series.Add(mChartSeries[ii]);
             }
-            // The paging bar is hidden only when there are fewer series than fit on one page.
-            if (mChartSeries.Count < MaxSeriesPerChart)
+            // The paging bar is hidden when every series fits on one page.
+            if (mChartSeries.Count <= MaxSeriesPerChart)
             {
                 radCommandBar1.Visible = false;
             }
@@ -480,8 +480,8 @@ namespace TrackerBox
             {
                 chart1.Series.Add(mChartSeries[ii]);
             }
-            // The paging bar is shown once the series count reaches MaxSeriesPerChart.
-            if (mChartSeries.Count < MaxSeriesPerChart)
+            // The paging bar is shown once the series count passes MaxSeriesPerChart.
+            if (mChartSeries.Count <= MaxSeriesPerChart)
             {
                 radCommandBar1.Visible = false;
             }

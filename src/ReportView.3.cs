@@ -141,9 +141,9 @@ namespace TrackerBox
             {
                 chart1.Series.Add(mChartSeries[i]);
             }
-            // The bar is hidden only when the count is strictly below MaxSeriesPerChart. An exact
-            // full page still shows the bar.
-            if (mChartSeries.Count < MaxSeriesPerChart)
+            // The bar is hidden when the count is at most MaxSeriesPerChart, so an exact full page
+            // has no bar.
+            if (mChartSeries.Count <= MaxSeriesPerChart)
             {
                 radCommandBar1.Visible = false;
             }
@@ -264,6 +264,7 @@ namespace TrackerBox
                 {
                     reader.Close();
                 }
+                command.Dispose();
             }
 
             // Rows are added in one batch after the reader is closed. If the query throws partway
@@ -410,7 +411,7 @@ namespace TrackerBox
             {
                 chart1.Series.Add(mChartSeries[i]);
             }
-            if (mChartSeries.Count < MaxSeriesPerChart)
+            if (mChartSeries.Count <= MaxSeriesPerChart)
             {
                 radCommandBar1.Visible = false;
             }
@@ -510,6 +511,7 @@ namespace TrackerBox
                 {
                     reader.Close();
                 }
+                command.Dispose();
             }
 
             radGridView1.Rows.AddRange(rows.ToArray());
@@ -594,8 +596,8 @@ namespace TrackerBox
             {
                 chart1.Series.Add(mChartSeries[i]);
             }
-            // As above, the bar shows once the series fill a whole page or more.
-            if (mChartSeries.Count < MaxSeriesPerChart)
+            // As above, the bar shows once the series fill more than a page.
+            if (mChartSeries.Count <= MaxSeriesPerChart)
             {
                 radCommandBar1.Visible = false;
             }

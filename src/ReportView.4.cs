@@ -244,9 +244,9 @@ namespace TrackerBox
                 chart1.Series.Add(mChartSeries[i]);
             }
 
-            // The pager bar shows only when there are at least MaxSeriesPerChart series. Below
+            // The pager bar shows only when there are more than MaxSeriesPerChart series. Up to
             // that count every series already fits on the first page.
-            if (mChartSeries.Count < MaxSeriesPerChart)
+            if (mChartSeries.Count <= MaxSeriesPerChart)
             {
                 radCommandBar1.Visible = false;
             }

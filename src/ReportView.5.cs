@@ -973,7 +973,7 @@ namespace TrackerBox
         private void exporter_CSVCellFormatting(object sender, CSVCellFormattingEventArgs e)
         {
            string t =  e.ToString();
-           Program.WriteDebug(e.InnerCellValue.ToString());
+           Program.WriteDebug(Convert.ToString(e.InnerCellValue));
         }
 
         private void miSaveXLSX_Click(object sender, EventArgs e)

@@ -306,13 +306,13 @@ namespace TrackerBox
                 {
                     string recordString = "";
                     // The confirmation text joins the visible cell values with " | ", for example
-                    // "Book A | Vendor X | 3". A null cell value would throw here.
+                    // "Book A | Vendor X | 3". An empty cell adds an empty part.
                     foreach (var cell in rows[0].Cells)
                     {
                         if (cell.ColumnInfo.IsVisible == true)
                         {
                             if (recordString != "") recordString += " | ";
-                            recordString += cell.Value.ToString();
+                            recordString += Convert.ToString(cell.Value);
                         }
                     }
 
@@ -338,6 +338,7 @@ namespace TrackerBox
                         {
                             Program.WriteException(ex);
                         }
+                        C.Dispose();
                     }
                     T.Commit();
                 }
@@ -660,6 +661,7 @@ namespace TrackerBox
 				// a selection change that applies a neighbouring filter.
 				lstSavedFilters.SelectedIndex = -1;
 				lstSavedFilters.Items.Remove(rdi);
+				btnTrashFilter.Enabled = false;
 				Program.CurPublisher.OnFilterListChanged -= SavedFilterListChanged;
 				Program.CurPublisher.RemoveSavedFilter(sf);
 				Program.CurPublisher.OnFilterListChanged += SavedFilterListChanged;

@@ -554,7 +554,7 @@ namespace TrackerBox {
                         // Every format_id read here must be a key in EditionTypes; an unknown ID
                         // makes the dictionary lookup throw.
                         row.Cells["Format"].Value = Program.CurPublisher.EditionTypes[rdr.GetInt32(iFormat)];
-                        row.Cells["Date"].Value = rdr.GetDateTime(iDate).ToString();
+                        row.Cells["Date"].Value = rdr.GetDateTime(iDate);
                         row.Cells["Units Sold"].Value = rdr.GetInt32(iUnitsSold);
                         row.Cells["Units Refunded"].Value = rdr.GetInt32(iUnitsReturned);
                         row.Cells["Net Units Sold"].Value = rdr.GetInt32(iNetUnitsSold);
@@ -566,10 +566,14 @@ namespace TrackerBox {
                         rows.Add(row);
                     }
                 }
+            } catch (Exception ex) {
+                Program.HandleException(ex, sql);
             } finally {
                 // The finally block closes the reader whether the loop finishes or throws.
                 if (rdr != null)
                     rdr.Close();
+                cmdDetailReport.Dispose();
+                cmdCount.Dispose();
             }
             radGridView1.Rows.AddRange(rows.ToArray());
             System.DateTime End = System.DateTime.Now;

@@ -63,6 +63,11 @@ namespace TrackerBox.Tests
                 Assert.True(((RadMenuItem)ReportFixture.Find<Chart>(home, "chartTopVendors").ContextMenuStrip.Items[0]).IsChecked);
                 Assert.Equal("Amazon Kindle=4", Points(ReportFixture.Find<Chart>(home, "chartTopVendors")));
                 Assert.Empty(fx.Form.Messages);
+
+                // A query that fails is reported for each chart, and the program goes on.
+                new System.Data.SQLite.SQLiteCommand("alter table sales rename to sales_gone", fx.Publisher.Connection).ExecuteNonQuery();
+                fx.Form.UpdateReports();
+                Assert.Equal(3, fx.Form.Messages.Count);
             }
         }
     }

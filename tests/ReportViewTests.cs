@@ -133,6 +133,9 @@ namespace TrackerBox.Tests
                 ReportFixture.Find<RadButton>(view, "btnTrashFilter").PerformClick();
                 Assert.Empty(fx.Publisher.GetSavedFilters());
                 Assert.Single(filters.Items);
+                // With no set selected, remove does nothing.
+                ReportFixture.Find<RadButton>(view, "btnTrashFilter").PerformClick();
+                Assert.Single(filters.Items);
             }
         }
 
