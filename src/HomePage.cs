@@ -355,6 +355,7 @@ namespace TrackerBox
             {
                 if (salesData != null)
                     salesData.Close();
+                cmd.Dispose();
             }
 
             data.Sort(new NetSalesSorter<SalesReport>());
@@ -453,6 +454,7 @@ namespace TrackerBox
             {
                 if (salesData != null)
                     salesData.Close();
+                cmd.Dispose();
             }
 
             data.Sort(new NetSalesSorter<SalesReport>());
@@ -561,6 +563,7 @@ namespace TrackerBox
             {
                 if (salesData != null)
                     salesData.Close();
+                cmd.Dispose();
             }
 
             data.Sort(new DateSorter<SalesReport>());

@@ -116,6 +116,7 @@ namespace TrackerBox
                 {
                     reader.Close();
                 }
+                cmd.Dispose();
             }
             // Rows are added in one batch after the reader is closed. If the query throws part
             // way, the rows read before the failure are still shown.
@@ -378,6 +379,7 @@ namespace TrackerBox
                 {
                     reader.Close();
                 }
+                cmd.Dispose();
             }
             // Whatever rows were read before any exception are still added, followed by restoring
             // the saved grouping.
@@ -580,6 +582,7 @@ namespace TrackerBox
 							{
 								reader.Close();
 							}
+							cmd.Dispose();
 						}
             this.radGridView1.Rows.AddRange(rows.ToArray());
             foreach (GroupDescriptor group in grouping)

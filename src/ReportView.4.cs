@@ -102,6 +102,7 @@ namespace TrackerBox
                 {
                     rdr.Close();
                 }
+                cmd.Dispose();
             }
 
             // Rows are built in a separate list and added in one AddRange after the reader is
@@ -366,6 +367,7 @@ namespace TrackerBox
                 {
                     rdr.Close();
                 }
+                cmd.Dispose();
             }
 
             // Update the grid
@@ -498,6 +500,7 @@ namespace TrackerBox
                 {
                     rdr.Close();
                 }
+                cmd.Dispose();
             }
 
             // Update the grid
