@@ -95,7 +95,7 @@ namespace TrackerBox
 
                 DateTime dateTime = dt.GetDate((int)cm.DateCol, dateFormat, null);
 
-                int ebook = 1;
+                int ebook = 0;
                 // eBook rows are identified by the digital ISBN in column 4; every other format by
                 // the physical ISBN-13 in column 3.
                 if (dt.GetString((int)cm.FormatCol) == "Kindle eBook")

@@ -126,6 +126,8 @@ namespace TrackerBox.Tests
                 Assert.Equal("9781234567880", sales[1].ISBN);
                 Assert.Equal("35%", sales[1].RoyaltyRate);
                 Assert.Equal(SalesRecord.Borrow, sales[1].TransactionType);
+                // A paperback is not filed as an eBook edition.
+                Assert.Equal(0, sales[1].FormatId);
                 Assert.Empty(fx.Form.Messages);
             }
         }
