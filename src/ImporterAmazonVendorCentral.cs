@@ -145,6 +145,8 @@ namespace TrackerBox
                         tryStr = "-" + tryStr.Substring(1, tryStr.Length - 2);
                         royaltyEarned = decimal.Parse(tryStr);
                     }
+                    else
+                        throw;
                 }
 
                 string interestVariation = dt.GetString(14);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using TrackerBox;
@@ -129,6 +130,13 @@ namespace TrackerBox.Tests
                 // A paperback is not filed as an eBook edition.
                 Assert.Equal(0, sales[1].FormatId);
                 Assert.Empty(fx.Form.Messages);
+
+                // An amount that does not parse fails the import instead of storing no income.
+                string bad = fx.PathOf("vendorcentral-bad.csv");
+                File.WriteAllText(bad, File.ReadAllText(ProgramFixture.Data("vendorcentral.csv")).Replace(",4.20,", ",4.20 USD,"));
+                Assert.False(fx.Form.ImportFile(bad));
+                Assert.Contains("TrackerBox Error", fx.Form.Messages.Single());
+                Assert.Equal(4.20m, fx.Sales()[0].NetIncome);
             }
         }
 
