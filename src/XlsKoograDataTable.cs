@@ -49,7 +49,7 @@ namespace TrackerBox
 
         public DateTime GetDate(int column, String datePattern = "MM-dd-yyyy", CultureInfo culture = null)
         {
-            string s = curRow.Cells[(uint)column].FormattedValue();
+            string s = curRow?.Cells[(uint)column]?.FormattedValue() ?? "";
             DateTime dt = DateTime.MinValue;
 
             try
@@ -86,7 +86,7 @@ namespace TrackerBox
 
         public decimal GetDecimal(int column, CultureInfo culture = null)
         {
-            string s = curRow.Cells[(uint)column].Value.ToString();
+            string s = curRow?.Cells[(uint)column]?.Value?.ToString();
             if (s != null && s.Length > 0)
             {
                 decimal i = Convert.ToDecimal(s);
@@ -97,13 +97,13 @@ namespace TrackerBox
 
         public double GetDouble(int column, CultureInfo culture = null)
         {
-            double d = Convert.ToDouble(curRow.Cells[(uint)column].Value);
+            double d = Convert.ToDouble(curRow?.Cells[(uint)column]?.Value);
             return d;
         }
 
         public Int32 GetInt(int column, CultureInfo culture = null)
         {
-            Int32 i = Convert.ToInt32(curRow.Cells[(uint)column].Value);
+            Int32 i = Convert.ToInt32(curRow?.Cells[(uint)column]?.Value);
             return i;
         }
 

@@ -74,6 +74,11 @@ namespace TrackerBox.Tests
                 Assert.True(details.nextRow());
                 Assert.Equal("Dark Tide", details.GetString(0));
                 Assert.Equal(3, details.GetInt(1));
+                // A cell the row does not hold reads as nothing.
+                Assert.Equal(0m, details.GetDecimal(4));
+                Assert.Equal(0d, details.GetDouble(4));
+                Assert.Equal(0, details.GetInt(4));
+                Assert.Equal(DateTime.MinValue, details.GetDate(4, "MM-dd-yyyy"));
                 Assert.False(details.nextRow());
             }
         }
