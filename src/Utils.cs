@@ -108,7 +108,7 @@ namespace TrackerBox
            info.ShortDatePattern = format;
            if (ci != null)
            {
-               info.AbbreviatedMonthGenitiveNames = ci.DateTimeFormat.AbbreviatedMonthNames;
+               info.AbbreviatedMonthNames = ci.DateTimeFormat.AbbreviatedMonthNames;
                info.MonthNames = ci.DateTimeFormat.MonthNames;
            }
            return DateTime.Parse(s, info, DateTimeStyles.NoCurrentDateDefault);

@@ -61,6 +61,7 @@ namespace TrackerBox
                 {
                     dateFormatInfo.DayNames = culture.DateTimeFormat.DayNames;
                     dateFormatInfo.MonthNames = culture.DateTimeFormat.MonthNames;
+                    dateFormatInfo.AbbreviatedMonthNames = culture.DateTimeFormat.AbbreviatedMonthNames;
                 }
                 // Parse first with the given pattern as the short date pattern; text that does not
                 // parse lands in the catch below, which tries it as a serial number instead.

@@ -64,7 +64,7 @@ namespace TrackerBox.Tests
 
                 string xlsx = WriteXlsx(fx.PathOf("book.xlsx"),
                     ("Summary", new[] { new object[] { "Total" } }),
-                    ("Details", new[] { new object[] { "Title", "Qty" }, new object[] { "Dark Tide", 3 } }));
+                    ("Details", new[] { new object[] { "Title", "Qty" }, new object[] { "Dark Tide", 3, "Okt 2016" } }));
                 DataContainer xc = new DataContainer(xlsx);
                 Assert.Equal(2, xc.TableCount);
                 Assert.Null(xc.Table("Missing"));
@@ -79,6 +79,7 @@ namespace TrackerBox.Tests
                 Assert.Equal(0d, details.GetDouble(4));
                 Assert.Equal(0, details.GetInt(4));
                 Assert.Equal(DateTime.MinValue, details.GetDate(4, "MM-dd-yyyy"));
+                Assert.Equal(new DateTime(2016, 10, 1), details.GetDate(2, "MMM yyyy", new System.Globalization.CultureInfo("de-DE")));
                 Assert.False(details.nextRow());
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using TrackerBox;
 using Xunit;
 
@@ -57,6 +58,7 @@ namespace TrackerBox.Tests
             Assert.Equal(3, ReportImporter.MonthFrom3Letter("Mar"));
             Assert.Equal(12, ReportImporter.MonthFrom3Letter("dec"));
             Assert.Equal(0, ReportImporter.MonthFrom3Letter("Foo"));
+            Assert.Equal(new DateTime(2016, 10, 1), Utils.StringToDate("Okt 2016", "MMM yyyy", new CultureInfo("de-DE")));
         }
     }
 }
