@@ -103,6 +103,9 @@ namespace TrackerBox
                 Vendor vendor = Program.CurPublisher.GetVendor(currencyCode, countryCode);
 
                 string periodName = dt.GetString(40);
+                // A row without a period, such as a blank line, holds no sale and is skipped.
+                if (periodName.Length == 0)
+                    continue;
                 // The period may carry a leading apostrophe, as spreadsheets use to keep text from
                 // being parsed; it is dropped before splitting.
                 if (periodName[0] == '\'')

@@ -270,6 +270,12 @@ namespace TrackerBox.Tests
                 Assert.Equal("LS-1", sales[2].VBID);
                 AssertSale(fx, sales[3], "Dark Tide", "Ingram: Store B", new DateTime(2020, 4, 20), 1, 0, 1, 2.10m, "EUR");
                 Assert.Equal("978-1-2345-6789-7", sales[3].ISBN);
+
+                // A blank line between the title rows is passed over.
+                string[] lines = File.ReadAllLines(ProgramFixture.Data("lightningsource.csv"));
+                File.WriteAllLines(fx.PathOf("ls-blank.csv"), lines.Take(2).Concat(new[] { "" }).Concat(lines.Skip(2)));
+                Assert.True(fx.Form.ImportFile(fx.PathOf("ls-blank.csv")));
+                Assert.Equal(4, fx.Sales().Count);
                 Assert.Empty(fx.Form.Messages);
             }
         }
