@@ -44,9 +44,9 @@ namespace TrackerBox {
 			if (dates.Length != 2) return false;
 			DateTime salesDate = DateTime.Parse(dates[1]);
 
-			// nextRow advances before the first read, so reading starts at index 5, just past the
+			// nextRow advances before the first read, so reading starts at index 4, just past the
 			// header row.
-			dt.setRow(4);
+			dt.setRow(3);
 			List<SalesRecord> salesRecords = new List<SalesRecord>();
 			int totalRows = dt.rows;
 			int rowCount = 0;
