@@ -40,8 +40,8 @@ namespace TrackerBox
 
         /// <summary>
         /// Expects a file name that ends in "-qN-YYYY...", for example "report-q2-2019.csv", which
-        /// gives June 30, 2019. Returns MinValue when the name cannot give a quarter, or when the
-        /// user cancels the prompt.
+        /// gives June 30, 2019. A name that cannot give a quarter leaves the date to the prompt;
+        /// cancelling the prompt returns MinValue.
         /// </summary>
         private DateTime GetDate(string fileName)
         {
@@ -54,7 +54,8 @@ namespace TrackerBox
                 parts = parts[0].Split(new char[] { '-' });
                 if(parts.Length < 2)
                 {
-                    return date;
+                    // No dash, so no quarter: the name falls to the default case and the prompt.
+                    parts = new string[] { "", parts[0] };
                 }
                 // The quarter and the year are taken from the last two dash-separated parts, so
                 // any earlier dashes in the name do not matter.
@@ -65,21 +66,21 @@ namespace TrackerBox
                 switch (parts[iQ])
                 {
                     case "q1":
-                        // Only the first four characters of the year part are used, so a suffix
-                        // after the year is ignored.
-                        dates = "3/31/" + parts[iY].Substring(0,4);
+                        // At most the first four characters of the year part are used, so a suffix
+                        // after the year is ignored and a shorter part goes to the parse below.
+                        dates = "3/31/" + parts[iY].Substring(0, Math.Min(4, parts[iY].Length));
                         break;
                     case "q2":
-                        dates = "6/30/" + parts[iY].Substring(0, 4);
+                        dates = "6/30/" + parts[iY].Substring(0, Math.Min(4, parts[iY].Length));
                         break;
                     case "q3":
-                        dates = "9/30/" + parts[iY].Substring(0, 4);
+                        dates = "9/30/" + parts[iY].Substring(0, Math.Min(4, parts[iY].Length));
                         break;
                     case "q4":
-                        dates = "12/31/" + parts[iY].Substring(0, 4);
+                        dates = "12/31/" + parts[iY].Substring(0, Math.Min(4, parts[iY].Length));
                         break;
                     default:
-                        return date;
+                        break;
                 }
 
                 if (dates.Length > 0)
