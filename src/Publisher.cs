@@ -3204,6 +3204,7 @@ namespace TrackerBox
                 mSettings.WriteSetting("open", mOpen);
                 mSettings.CloseSettingsConnection();
                 mConnection.Close();
+                ResetCommands();
             }
             mConnection = null;
             mFileName = "";

@@ -73,8 +73,9 @@ namespace TrackerBox
             mFileName = "";
             // The connection is borrowed, so mFileName is cleared to make CloseSettingsConnection
             // drop the reference without closing it. Commands cached from an earlier connection
-            // are not reset here.
+            // are dropped and rebuilt on the new one.
             mSettingsConnection = connection;
+            ResetSettingsCommands();
 
             // An attached database gets the settings table only if it lacks one; false means the
             // table neither existed nor could be created.

@@ -26,6 +26,11 @@ namespace TrackerBox.Tests
                 Assert.False(fx.Publisher.PubSettings.GetBool("GooglePlayIncomeColumn", true));
                 Assert.Equal(73, fx.Publisher.PubSettings.GetInt("version", 0));
                 Assert.True(fx.Publisher.PubSettings.GetBool("open", false));
+                // The same object opened again reads and writes through the new connection.
+                Assert.NotNull(fx.Publisher.AddVendor("Kobo", "CAD", 0));
+                Assert.True(fx.Publisher.Open(file));
+                Assert.Equal(73, fx.Publisher.PubSettings.GetInt("version", 0));
+                Assert.NotNull(fx.Publisher.AddVendor("Kobo", "GBP", 0));
                 Assert.Empty(fx.Form.Messages);
             }
         }
