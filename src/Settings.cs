@@ -143,6 +143,7 @@ namespace TrackerBox
                     }
                     catch (Exception ex)
                     {
+                        mSettingsConnection = null;
                         Program.HandleException(ex, "Tried to create file: " + mFileName);
                         return false;
                     }
@@ -156,6 +157,7 @@ namespace TrackerBox
                     }
                     catch (Exception ex)
                     {
+                        mSettingsConnection = null;
                         Program.HandleException(ex, "Tried to open settings File: " + mFileName);
                         return false;
                     }
