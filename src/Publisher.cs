@@ -55,6 +55,7 @@ namespace TrackerBox
 
 
         private SQLiteCommand mAddVendorCommand = null;
+        private bool mVendorAliasColumn = true;
         private SQLiteCommand mAddAuthorCommand = null;
         private SQLiteCommand mAddTitleCommand = null;
         private SQLiteCommand mGetEditionCmd;
@@ -1603,13 +1604,20 @@ namespace TrackerBox
             try
             {
                 reader = addCmd.ExecuteReader();
+                // A file below version 52 has no alias column yet: its vendors keep Alias 0, and
+                // AddVendor leaves the column out until the upgrade adds it.
+                bool hasAlias = Enumerable.Range(0, reader.FieldCount).Any(i => reader.GetName(i) == "alias");
+                if (hasAlias != mVendorAliasColumn)
+                    mAddVendorCommand = null;
+                mVendorAliasColumn = hasAlias;
                 while (reader.Read())
                 {
                     Vendor vendor = new Vendor();
                     vendor.Name = reader.GetString(reader.GetOrdinal("name"));
                     vendor.ID = reader.GetInt32(reader.GetOrdinal("id"));
                     vendor.VendorType = reader.GetInt32(reader.GetOrdinal("entry_type"));
-                    vendor.Alias = reader.GetInt32(reader.GetOrdinal("alias"));
+                    if (hasAlias)
+                        vendor.Alias = reader.GetInt32(reader.GetOrdinal("alias"));
                     try
                     {
                         vendor.Currency = reader.GetString(reader.GetOrdinal("currency_type"));
@@ -1694,6 +1702,8 @@ namespace TrackerBox
             {
                 mAddVendorCommand = mConnection.CreateCommand();
                 string sCmd = "insert into vendors (name, currency_type, entry_type, alias) values (@name, @currency_type, @entry_type, @alias)";
+                if (!mVendorAliasColumn)
+                    sCmd = "insert into vendors (name, currency_type, entry_type) values (@name, @currency_type, @entry_type)";
                 mAddVendorCommand.CommandText = sCmd;
                 mAddVendorCommand.Parameters.Add(new SQLiteParameter("@name"));
                 mAddVendorCommand.Parameters.Add(new SQLiteParameter("@currency_type"));

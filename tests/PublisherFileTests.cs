@@ -1,4 +1,5 @@
 using System;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -87,6 +88,20 @@ namespace TrackerBox.Tests
                 SalesRecord sale = pub.GetSalesRecord(1);
                 Assert.Equal(overdrive.ID, sale.VendorID);
                 Assert.Equal("(Overdrive: CAD)", sale.RoyaltyRate);
+
+                // Below version 7 there is no vendor alias column yet: CreateSpace editions
+                // still become POD, and the CreateSpace vendor is split by channel.
+                Vendor cs = pub.GetVendor("CreateSpace", "USD");
+                Title red = pub.AddTitle("Red Sky", "CS1", "978-0-0000-0000-2", author.ID);
+                pub.InsertSalesRecord(new SalesRecord(red.ID, cs.ID, "CS1", "978-0-0000-0000-2", new DateTime(2020, 1, 31), 1, 0, 1, 3m, "EUR", "Amazon Europe EUR", 1));
+                new SQLiteCommand("alter table vendors drop column alias; alter table sales drop column vendor_alias", pub.Connection).ExecuteNonQuery();
+                pub.PubSettings.WriteSetting("version", 6);
+                fx.Form.CloseFile();
+                Assert.True(fx.Form.OpenFile(file));
+                sale = fx.Publisher.GetSalesRecord(2);
+                Assert.Equal(2, sale.FormatId);
+                Assert.Equal("EUR", fx.Publisher.GetVendor(sale.VendorID).Currency);
+                Assert.Equal("CreateSpace: Amazon Europe EUR", fx.VendorOf(sale));
             }
         }
 
