@@ -2780,10 +2780,11 @@ namespace TrackerBox
 
             string sCmd = "update sales set title_id=@title_id, author_id=@author_id, vendor_id=@vendor_id, vbid=@vbid, isbn=@isbn, date=@date, " +
                           "units_sold=@units_sold, units_returned=@units_returned, royalty_rate=@royalty_rate, net_income=@net_income, net_units_sold=@net_units_sold, income_currency=@income_currency, " +
-                          "format_id=@format_id, author_alias=@author_alias, title_alias=@title_alias, trans_type=@trans_type where id=@id";
+                          "format_id=@format_id, author_alias=@author_alias, title_alias=@title_alias, trans_type=@trans_type, vendor_alias=@vendor_alias where id=@id";
 
             Title t = Program.CurPublisher.GetTitle(sr.TitleID);
             Author a = Program.CurPublisher.GetAuthor(t.AuthorId);
+            Vendor v = Program.CurPublisher.GetVendor(sr.VendorID);
 
             SQLiteCommand cmd = mConnection.CreateCommand();
             cmd.CommandText = sCmd;
@@ -2804,6 +2805,7 @@ namespace TrackerBox
             cmd.Parameters.Add(new SQLiteParameter("@author_alias", (a.Alias == 0) ? a.ID : a.Alias));
             cmd.Parameters.Add(new SQLiteParameter("@title_alias", (t.Alias == 0) ? t.ID : t.Alias));
             cmd.Parameters.Add(new SQLiteParameter("@trans_type", sr.TransactionType));
+            cmd.Parameters.Add(new SQLiteParameter("@vendor_alias", (v.Alias == 0) ? v.ID : v.Alias));
 
             try
             {

@@ -122,6 +122,12 @@ namespace TrackerBox.Tests
                 pub.CommitTitleAliasChanges();
                 Assert.Equal(dark.ID, pub.GetSalesRecord(1).TitleAliasID);
 
+                // A record moved to another vendor is grouped under that vendor's alias.
+                SalesRecord moved = pub.GetSalesRecord(1);
+                moved.VendorID = pub.FindVendor("Google", "USD").ID;
+                pub.ForceUpdateSalesRecord(moved);
+                Assert.Equal((long)moved.VendorID, new SQLiteCommand("select vendor_alias from sales where id = 1", pub.Connection).ExecuteScalar());
+
                 Edition paper = pub.AddEdition(dark.ID, "", "978-1-2345-6789-7", pub.GetEditionTypeId(Publisher.EDITION_TRADE_PAPER));
                 Assert.Equal(paper.ID, pub.AddEdition(dark.ID, "", "978-1-2345-6789-7").ID);
                 paper.Type = pub.GetEditionTypeId(Publisher.EDITION_HARDCOVER);
