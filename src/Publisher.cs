@@ -209,7 +209,7 @@ namespace TrackerBox
             }
             catch (Exception e)
             {
-                mConnection = null;
+                Close();
                 Program.HandleException(e, fileName);
                 mFileName = "";
                 return false;
@@ -923,8 +923,9 @@ namespace TrackerBox
                     }
                 }
             }
-            catch
+            catch (Exception e)
             {
+                Program.HandleException(e, cmd.CommandText);
             }
             finally
             {

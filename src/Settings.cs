@@ -347,15 +347,14 @@ namespace TrackerBox
 			//execute the command
 			try
 			{
-				// A null value throws here, and the handler then calls value.ToString() again and
-				// throws out of this method.
+				// A null value throws here and is reported by the handler.
 				mWriteSettingCmd.Parameters["@value"].Value = value.ToString();
 				mWriteSettingCmd.Parameters["@name"].Value = settingName;
 				mWriteSettingCmd.ExecuteNonQuery();
 			}
 			catch (Exception ex)
 			{
-				Program.HandleException( ex, "Failed To Write Setting "+settingName+"["+value.ToString()+"]");
+				Program.HandleException( ex, "Failed To Write Setting "+settingName+"["+value+"]");
 			}
         }
 	}

@@ -110,6 +110,10 @@ namespace TrackerBox
             {
                 Program.HandleException(ex, "Checking Sales Records for Vendor " + Name + "(" + ID + ")");
             }
+            finally
+            {
+                cmd.Dispose();
+            }
         }
 
         public bool HasSalesRecords
