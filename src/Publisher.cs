@@ -209,7 +209,9 @@ namespace TrackerBox
             }
             catch (Exception e)
             {
-                Close();
+                if (mConnection != null)
+                    mConnection.Close();
+                mConnection = null;
                 Program.HandleException(e, fileName);
                 mFileName = "";
                 return false;
