@@ -499,12 +499,12 @@ namespace TrackerBox
 					sf.Formats.Add((int)item.Value);
 				}
 			}
-			sf.Currencties.Clear();
+			sf.Currencies.Clear();
 			foreach (RadListDataItem item in lstCurrency.Items)
 			{
 				if (item.Selected)
 				{
-					sf.Currencties.Add(item.Text);
+					sf.Currencies.Add(item.Text);
 				}
 			}
 			return sf;
@@ -597,7 +597,7 @@ namespace TrackerBox
 
 			foreach (RadListDataItem rdi in lstCurrency.Items)
 			{
-				rdi.Selected = (sf.Currencties.FindIndex(x => x == rdi.Text) > -1);
+				rdi.Selected = (sf.Currencies.FindIndex(x => x == rdi.Text) > -1);
 
 			}
 

@@ -30,7 +30,7 @@ namespace TrackerBox
         /// <summary>
         /// List values must not contain ',' or '|', since neither is escaped when serialized.
         /// </summary>
-        public List<String> Currencties = new List<String>();
+        public List<String> Currencies = new List<String>();
 
         public bool TitleAliases { get; set; }
         public bool AuthorAliases { get; set; }
@@ -104,12 +104,12 @@ namespace TrackerBox
 
         public void SetCurrencies(RadListDataItemCollection rdic)
         {
-            Currencties.Clear();
+            Currencies.Clear();
             foreach (RadListDataItem item in rdic)
             {
                 if (item.Selected)
                 {
-                    Currencties.Add(item.Text);
+                    Currencies.Add(item.Text);
                 }
             }
         }
@@ -249,7 +249,7 @@ namespace TrackerBox
             sb.Append("|" + ListToString<int>(Vendors));
             sb.Append("|" + ListToString<String>(TransTypes));
             sb.Append("|" + ListToString<int>(Formats));
-            sb.Append("|" + ListToString<String>(Currencties));
+            sb.Append("|" + ListToString<String>(Currencies));
             sb.Append("|" + SerializeDateInfo());
             sb.Append("|" + SerializeOptionsInfo());
 
@@ -271,7 +271,7 @@ namespace TrackerBox
             StringToList<int>(parts[2], Vendors);
             DeserializeTranstypes(parts[3]);
             StringToList<int>(parts[4], Formats);
-            StringToList<String>(parts[5], Currencties);
+            StringToList<String>(parts[5], Currencies);
             // The results of the date and options parsers are ignored, so a malformed section
             // leaves those fields at their defaults.
             DeserializeDateInfo(parts[6]);
