@@ -50,8 +50,7 @@ namespace TrackerBox
 				return false;
 			}
 			
-			string buff = curRow.GetString(cellIndex);
-			return buff.Contains(value);
+			return curRow.GetString(cellIndex).Contains(value);
 		}
 
 		public DateTime GetDate(int column, string datePattern = "", CultureInfo culture = null)

@@ -209,10 +209,10 @@ namespace TrackerBox
                     break;
 
                 case 2: // last year
-                    int cYear = DateTime.Now.Year;
-                    cYear--; // last year
-                    startDate = new DateTime(cYear, 1, 1);
-                    endDate = new DateTime(cYear + 1, 1, 1);
+                    int lastYear = DateTime.Now.Year;
+                    lastYear--;
+                    startDate = new DateTime(lastYear, 1, 1);
+                    endDate = new DateTime(lastYear + 1, 1, 1);
                     // The end is 1 January of the current year and is compared with "<", so the
                     // whole previous year is included and nothing after it.
                     break;

@@ -18,34 +18,34 @@ namespace TrackerBox
                return "";
            }
 
-           string i = isbn.Replace("-", "");
+           string digits = isbn.Replace("-", "");
 
-           for (int f = 0; f < i.Length; f++)
+           for (int i = 0; i < digits.Length; i++)
            {
-               if (!Char.IsNumber(i[f])) return "";
+               if (!Char.IsNumber(digits[i])) return "";
            }
 
            // A 13-digit ISBN gets four hyphens, inserted from the right so earlier offsets stay
            // valid: 9781234567897 becomes 978-1-2345-6789-7.
-           if (i.Length == 13)
+           if (digits.Length == 13)
            {
-               i = i.Insert(12, "-");
-               i = i.Insert(8, "-");
-               i = i.Insert(4, "-");
-               i = i.Insert(3, "-");
+               digits = digits.Insert(12, "-");
+               digits = digits.Insert(8, "-");
+               digits = digits.Insert(4, "-");
+               digits = digits.Insert(3, "-");
            }
-           else if (i.Length == 10)
+           else if (digits.Length == 10)
            {
-               i = i.Insert(9, "-");
-               i = i.Insert(4, "-");
-               i = i.Insert(1, "-");
+               digits = digits.Insert(9, "-");
+               digits = digits.Insert(4, "-");
+               digits = digits.Insert(1, "-");
            }
            else
            {
-               i = "";
+               digits = "";
            }
 
-           return i;
+           return digits;
        }
 
        /// <summary>
@@ -62,22 +62,22 @@ namespace TrackerBox
                throw new Exception("The ISBN appears to have been modified by an outside program like Microsoft Excel. Please re-download your file and try again.");
            }
 
-           string i = isbn.Replace("-", "");
-           if (i.Length == 13)
+           string digits = isbn.Replace("-", "");
+           if (digits.Length == 13)
            {
-               i = i.Insert(12, "-");
-               i = i.Insert(8, "-");
-               i = i.Insert(4, "-");
-               i = i.Insert(3, "-");
+               digits = digits.Insert(12, "-");
+               digits = digits.Insert(8, "-");
+               digits = digits.Insert(4, "-");
+               digits = digits.Insert(3, "-");
            }
-           else if (i.Length == 10)
+           else if (digits.Length == 10)
            {
-               i = i.Insert(9, "-");
-               i = i.Insert(4, "-");
-               i = i.Insert(1, "-");
+               digits = digits.Insert(9, "-");
+               digits = digits.Insert(4, "-");
+               digits = digits.Insert(1, "-");
            }
 
-           return i;
+           return digits;
        }
 
        public static string StripQuotes(string s)

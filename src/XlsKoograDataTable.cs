@@ -90,22 +90,19 @@ namespace TrackerBox
             string s = curRow?.Cells[(uint)column]?.Value?.ToString();
             if (s != null && s.Length > 0)
             {
-                decimal i = Convert.ToDecimal(s);
-                return i;
+                return Convert.ToDecimal(s);
             }
             return 0;
         }
 
         public double GetDouble(int column, CultureInfo culture = null)
         {
-            double d = Convert.ToDouble(curRow?.Cells[(uint)column]?.Value);
-            return d;
+            return Convert.ToDouble(curRow?.Cells[(uint)column]?.Value);
         }
 
         public Int32 GetInt(int column, CultureInfo culture = null)
         {
-            Int32 i = Convert.ToInt32(curRow?.Cells[(uint)column]?.Value);
-            return i;
+            return Convert.ToInt32(curRow?.Cells[(uint)column]?.Value);
         }
 
         public System.String GetString(int column)
@@ -122,8 +119,8 @@ namespace TrackerBox
             if (cell == null)
                 return "";
 
-            object s = cell.Value;
-            return s != null ? s.ToString() : "";
+            object value = cell.Value;
+            return value != null ? value.ToString() : "";
         }
 
         public Int32 IndexOf(String value)
