@@ -620,7 +620,7 @@ namespace TrackerBox
                 {
                     if (title.Name.Contains(("(Overdrive: ")))
                     {
-                        String currency = title.Name.Substring(title.Name.IndexOf("(Overdrive: "));
+                        String overdriveSuffix = title.Name.Substring(title.Name.IndexOf("(Overdrive: "));
                         title.Name = (title.Name.Substring(0, title.Name.IndexOf("(Overdrive: "))).Trim();
 
                         cmd.Parameters["@title_id"].Value = title.ID;
@@ -633,7 +633,7 @@ namespace TrackerBox
                             Vendor newVendor = GetVendor("Kobo: Overdrive", saleCurrency, -1);
 
                             updateCmd.Parameters["@vendor_id"].Value = newVendor.ID;
-                            updateCmd.Parameters["@suffix"].Value = currency;
+                            updateCmd.Parameters["@suffix"].Value = overdriveSuffix;
                             updateCmd.Parameters["@recordId"].Value = reader["id"];
                             updateCmd.ExecuteNonQuery();
                         }
@@ -847,15 +847,15 @@ namespace TrackerBox
         {
             SQLiteCommand cmd = mConnection.CreateCommand();
 
-            SQLiteCommand insertCmd = mConnection.CreateCommand();
-            insertCmd.CommandText = "update editions set isbn=@newisbn where isbn=@oldisbn";
-            insertCmd.Parameters.Add(new SQLiteParameter("@newisbn"));
-            insertCmd.Parameters.Add(new SQLiteParameter("@oldisbn"));
+            SQLiteCommand updateEditionsCmd = mConnection.CreateCommand();
+            updateEditionsCmd.CommandText = "update editions set isbn=@newisbn where isbn=@oldisbn";
+            updateEditionsCmd.Parameters.Add(new SQLiteParameter("@newisbn"));
+            updateEditionsCmd.Parameters.Add(new SQLiteParameter("@oldisbn"));
 
-            SQLiteCommand updateCmd = mConnection.CreateCommand();
-            updateCmd.CommandText = "update sales set isbn=@newisbn where isbn=@oldisbn";
-            updateCmd.Parameters.Add(new SQLiteParameter("@newisbn"));
-            updateCmd.Parameters.Add(new SQLiteParameter("@oldisbn"));
+            SQLiteCommand updateSalesCmd = mConnection.CreateCommand();
+            updateSalesCmd.CommandText = "update sales set isbn=@newisbn where isbn=@oldisbn";
+            updateSalesCmd.Parameters.Add(new SQLiteParameter("@newisbn"));
+            updateSalesCmd.Parameters.Add(new SQLiteParameter("@oldisbn"));
 
             SQLiteDataReader reader = null;
             SQLiteTransaction trans = mConnection.BeginTransaction();
@@ -869,13 +869,13 @@ namespace TrackerBox
                     string isbn = reader.GetString(0);
                     if (isbn != "")
                     {
-                        insertCmd.Parameters["@oldisbn"].Value = isbn;
-                        insertCmd.Parameters["@newisbn"].Value = Utils.FormatISBN(isbn);
-                        insertCmd.ExecuteNonQuery();
+                        updateEditionsCmd.Parameters["@oldisbn"].Value = isbn;
+                        updateEditionsCmd.Parameters["@newisbn"].Value = Utils.FormatISBN(isbn);
+                        updateEditionsCmd.ExecuteNonQuery();
 
-                        updateCmd.Parameters["@oldisbn"].Value = isbn;
-                        updateCmd.Parameters["@newisbn"].Value = Utils.FormatISBN(isbn);
-                        updateCmd.ExecuteNonQuery();
+                        updateSalesCmd.Parameters["@oldisbn"].Value = isbn;
+                        updateSalesCmd.Parameters["@newisbn"].Value = Utils.FormatISBN(isbn);
+                        updateSalesCmd.ExecuteNonQuery();
                     }
                 }
             }
@@ -1137,13 +1137,13 @@ namespace TrackerBox
                     }
                     else
                     {
-                        List<Title> aliasedTitles = GetAliasedTitle(titleId);
+                        List<Title> aliasedTitles = GetAliasedTitles(titleId);
                         if (aliasedTitles != null && aliasedTitles.Count > 0)
                         {
-                            Edition existingAlias = GetEdition(vbid, isbn, aliasedTitles[0].ID);
-                            if (existingAlias != null)
+                            Edition aliasedTitleEdition = GetEdition(vbid, isbn, aliasedTitles[0].ID);
+                            if (aliasedTitleEdition != null)
                             {
-                                type = existingAlias.Type;
+                                type = aliasedTitleEdition.Type;
                             }
                         }
                     }
@@ -1174,7 +1174,7 @@ namespace TrackerBox
             }
         }
 
-        private List<Title> GetAliasedTitle(int titleId)
+        private List<Title> GetAliasedTitles(int titleId)
         {
             List<Title> list = new List<Title>();
 
@@ -1225,11 +1225,11 @@ namespace TrackerBox
             try
             {
                 string sCommitCmd = "update editions set type = @type where id = @id";
-                SQLiteCommand addCmd = mConnection.CreateCommand();
-                addCmd.CommandText = sCommitCmd;
-                addCmd.Parameters.Add(new SQLiteParameter("@id", edition.ID));
-                addCmd.Parameters.Add(new SQLiteParameter("@type", edition.Type));
-                addCmd.ExecuteNonQuery();
+                SQLiteCommand updateCmd = mConnection.CreateCommand();
+                updateCmd.CommandText = sCommitCmd;
+                updateCmd.Parameters.Add(new SQLiteParameter("@id", edition.ID));
+                updateCmd.Parameters.Add(new SQLiteParameter("@type", edition.Type));
+                updateCmd.ExecuteNonQuery();
             }
             catch
             {
@@ -1565,13 +1565,13 @@ namespace TrackerBox
             mEditionTypesRev.Add("Unknown", 0);
 
             string sCmd = "select * from edition_types";
-            SQLiteCommand addCmd = mConnection.CreateCommand();
-            addCmd.CommandText = sCmd;
+            SQLiteCommand cmd = mConnection.CreateCommand();
+            cmd.CommandText = sCmd;
 
             SQLiteDataReader reader = null;
             try
             {
-                reader = addCmd.ExecuteReader();
+                reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
                     int id = reader.GetInt32(reader.GetOrdinal("id"));
@@ -1600,13 +1600,13 @@ namespace TrackerBox
             mVendors.Clear();
 
             string sCmd = "select * from vendors order by name";
-            SQLiteCommand addCmd = mConnection.CreateCommand();
-            addCmd.CommandText = sCmd;
+            SQLiteCommand cmd = mConnection.CreateCommand();
+            cmd.CommandText = sCmd;
 
             SQLiteDataReader reader = null;
             try
             {
-                reader = addCmd.ExecuteReader();
+                reader = cmd.ExecuteReader();
                 // A file below version 52 has no alias column yet: its vendors keep Alias 0, and
                 // AddVendor leaves the column out until the upgrade adds it.
                 bool hasAlias = Enumerable.Range(0, reader.FieldCount).Any(i => reader.GetName(i) == "alias");
@@ -1740,10 +1740,10 @@ namespace TrackerBox
             mAuthors.Clear();
 
             string sCmd = "select * from authors order by name";
-            SQLiteCommand addCmd = mConnection.CreateCommand();
-            addCmd.CommandText = sCmd;
+            SQLiteCommand cmd = mConnection.CreateCommand();
+            cmd.CommandText = sCmd;
 
-            SQLiteDataReader reader = addCmd.ExecuteReader();
+            SQLiteDataReader reader = cmd.ExecuteReader();
             try
             {
                 while (reader.Read())
@@ -1970,7 +1970,7 @@ namespace TrackerBox
 
             mAddAuthorCommand.Parameters["@name"].Value = name;
 
-            int res = -1;
+            int newId = -1;
             // The new id is read as the largest id in the table. This assumes no other insert
             // happened in between.
             if (mAddAuthorCommand.ExecuteNonQuery() == 1)
@@ -1982,9 +1982,9 @@ namespace TrackerBox
                 while (reader.Read())
                 {
                     author = new Author();
-                    res = reader.GetInt32(0);
+                    newId = reader.GetInt32(0);
                     author.Name = name;
-                    author.ID = res;
+                    author.ID = newId;
                     author.Alias = author.ID;
                 }
                 reader.Close();
@@ -2011,10 +2011,10 @@ namespace TrackerBox
             mTitles.Add(noneTitle);
 
             string sCmd = "select * from titles order by name";
-            SQLiteCommand addCmd = mConnection.CreateCommand();
-            addCmd.CommandText = sCmd;
+            SQLiteCommand cmd = mConnection.CreateCommand();
+            cmd.CommandText = sCmd;
 
-            SQLiteDataReader reader = addCmd.ExecuteReader();
+            SQLiteDataReader reader = cmd.ExecuteReader();
             try
             {
                 while (reader.Read())
@@ -2147,11 +2147,11 @@ namespace TrackerBox
                 return null;
             }
 
-            Title title_ = GetTitle(name, authorId);
-            if (title_ != null)
+            Title existingTitle = GetTitle(name, authorId);
+            if (existingTitle != null)
             {
-                AddEdition(title_.ID, edition.VBID, edition.ISBN, edition.Type);
-                return title_;
+                AddEdition(existingTitle.ID, edition.VBID, edition.ISBN, edition.Type);
+                return existingTitle;
             }
 
             if (mAddTitleCommand == null)
@@ -2472,14 +2472,14 @@ namespace TrackerBox
             }
 
             string sCmd = "select * from filters";
-            SQLiteCommand addCmd = Connection.CreateCommand();
-            addCmd.CommandText = sCmd;
+            SQLiteCommand cmd = Connection.CreateCommand();
+            cmd.CommandText = sCmd;
 
             SQLiteDataReader reader = null;
             SavedFilter filter = null;
             try
             {
-                reader = addCmd.ExecuteReader();
+                reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -2573,18 +2573,18 @@ namespace TrackerBox
                 sCmd = "update filters set name=@name, filter=@filter where id=@id";
             }
 
-            SQLiteCommand addCmd = mConnection.CreateCommand();
-            addCmd.CommandText = sCmd;
+            SQLiteCommand saveCmd = mConnection.CreateCommand();
+            saveCmd.CommandText = sCmd;
             if (filter.ID != 0)
             {
-                addCmd.Parameters.Add(new SQLiteParameter("@id", filter.ID));
+                saveCmd.Parameters.Add(new SQLiteParameter("@id", filter.ID));
             }
-            addCmd.Parameters.Add(new SQLiteParameter("@name", filter.Name));
-            addCmd.Parameters.Add(new SQLiteParameter("@filter", filter.Serialize()));
+            saveCmd.Parameters.Add(new SQLiteParameter("@name", filter.Name));
+            saveCmd.Parameters.Add(new SQLiteParameter("@filter", filter.Serialize()));
 
             try
             {
-                addCmd.ExecuteNonQuery();
+                saveCmd.ExecuteNonQuery();
                 if (filter.ID == 0)
                 {
                     filter.ID = (int)Connection.LastInsertRowId;
@@ -3014,7 +3014,7 @@ namespace TrackerBox
         /// </summary>
         public void SetDefaultVendorAliases()
         {
-            Vendor aliased;
+            Vendor headVendor;
 
             // Remove all aliases first.
             foreach (Vendor vendor in mVendors)
@@ -3030,18 +3030,18 @@ namespace TrackerBox
                                  select vendor;
 
 
-            aliased = GetVendor("ACX", "USD", 2);
+            headVendor = GetVendor("ACX", "USD", 2);
 
             foreach (Vendor vendor in aliasedVendors)
             {
-                if (vendor != aliased)
+                if (vendor != headVendor)
                 {
-                    vendor.Alias = aliased.ID;
-                    aliased.AliasedVendors.Add(vendor);
+                    vendor.Alias = headVendor.ID;
+                    headVendor.AliasedVendors.Add(vendor);
                 }
             }
 
-            aliased = GetVendor("Amazon Kindle", "USD", 2);
+            headVendor = GetVendor("Amazon Kindle", "USD", 2);
 
             aliasedVendors = from vendor in mVendors.Cast<Vendor>()
                              where vendor.Name.ToLower().Contains("amazon") && !vendor.Name.ToLower().Contains("createspace")
@@ -3050,14 +3050,14 @@ namespace TrackerBox
 
             foreach (Vendor vendor in aliasedVendors)
             {
-                if (vendor != aliased)
+                if (vendor != headVendor)
                 {
-                    vendor.Alias = aliased.ID;
-                    aliased.AliasedVendors.Add(vendor);
+                    vendor.Alias = headVendor.ID;
+                    headVendor.AliasedVendors.Add(vendor);
                 }
             }
 
-            aliased = GetVendor("Apple", "USD", 2);
+            headVendor = GetVendor("Apple", "USD", 2);
 
             aliasedVendors = from vendor in mVendors.Cast<Vendor>()
                              where vendor.Name.ToLower().Contains("apple") ||
@@ -3067,14 +3067,14 @@ namespace TrackerBox
 
             foreach (Vendor vendor in aliasedVendors)
             {
-                if (vendor != aliased)
+                if (vendor != headVendor)
                 {
-                    vendor.Alias = aliased.ID;
-                    aliased.AliasedVendors.Add(vendor);
+                    vendor.Alias = headVendor.ID;
+                    headVendor.AliasedVendors.Add(vendor);
                 }
             }
 
-            aliased = GetVendor("Google", "USD", 2);
+            headVendor = GetVendor("Google", "USD", 2);
 
             aliasedVendors = from vendor in mVendors.Cast<Vendor>()
                              where vendor.Name.ToLower().Contains("google") 
@@ -3083,14 +3083,14 @@ namespace TrackerBox
 
             foreach (Vendor vendor in aliasedVendors)
             {
-                if (vendor != aliased)
+                if (vendor != headVendor)
                 {
-                    vendor.Alias = aliased.ID;
-                    aliased.AliasedVendors.Add(vendor);
+                    vendor.Alias = headVendor.ID;
+                    headVendor.AliasedVendors.Add(vendor);
                 }
             }
 
-            aliased = GetVendor("Kobo", "USD", 2);
+            headVendor = GetVendor("Kobo", "USD", 2);
 
             aliasedVendors = from vendor in mVendors.Cast<Vendor>()
                              where vendor.Name.ToLower().Contains("kobo")
@@ -3099,14 +3099,14 @@ namespace TrackerBox
 
             foreach (Vendor vendor in aliasedVendors)
             {
-                if (vendor != aliased)
+                if (vendor != headVendor)
                 {
-                    vendor.Alias = aliased.ID;
-                    aliased.AliasedVendors.Add(vendor);
+                    vendor.Alias = headVendor.ID;
+                    headVendor.AliasedVendors.Add(vendor);
                 }
             }
 
-            aliased = GetVendor("Barnes & Noble", "USD", 2);
+            headVendor = GetVendor("Barnes & Noble", "USD", 2);
 
 
             aliasedVendors = from vendor in mVendors.Cast<Vendor>()
@@ -3118,14 +3118,14 @@ namespace TrackerBox
 
             foreach (Vendor vendor in aliasedVendors)
             {
-                if (vendor != aliased)
+                if (vendor != headVendor)
                 {
-                    vendor.Alias = aliased.ID;
-                    aliased.AliasedVendors.Add(vendor);
+                    vendor.Alias = headVendor.ID;
+                    headVendor.AliasedVendors.Add(vendor);
                 }
             }
 
-            aliased = GetVendor("CreateSpace", "USD", 2);
+            headVendor = GetVendor("CreateSpace", "USD", 2);
 
             aliasedVendors = from vendor in mVendors.Cast<Vendor>()
                              where vendor.Name.ToLower().Contains("createspace")
@@ -3134,10 +3134,10 @@ namespace TrackerBox
 
             foreach (Vendor vendor in aliasedVendors)
             {
-                if (vendor != aliased)
+                if (vendor != headVendor)
                 {
-                    vendor.Alias = aliased.ID;
-                    aliased.AliasedVendors.Add(vendor);
+                    vendor.Alias = headVendor.ID;
+                    headVendor.AliasedVendors.Add(vendor);
                 }
             }
 
@@ -3149,28 +3149,28 @@ namespace TrackerBox
                                 orderby vendor.Name
                                 select vendor;
 
-            aliased = null;
+            headVendor = null;
             String lastName = null;
             foreach (Vendor vendor in sortedVendors)
             {
                 if (vendor.Alias > 0)
                     continue;
 
-                if (aliased == null)
+                if (headVendor == null)
                 {
-                    aliased = vendor;
+                    headVendor = vendor;
                     lastName = vendor.Name;
                 }
                 else if (lastName != vendor.Name)
                 {
-                    aliased = vendor;
+                    headVendor = vendor;
                     lastName = vendor.Name;
                 }
                 else
                 {
                     lastName = vendor.Name;
-                    vendor.Alias = aliased.ID;
-                    aliased.AliasedVendors.Add(vendor);
+                    vendor.Alias = headVendor.ID;
+                    headVendor.AliasedVendors.Add(vendor);
                 }
             }
 
@@ -3179,28 +3179,28 @@ namespace TrackerBox
                             orderby vendor.Name
                             select vendor;
 
-            aliased = null;
+            headVendor = null;
             lastName = null;
             foreach (Vendor vendor in sortedVendors)
             {
                 if (vendor.Alias > 0)
                     continue;
 
-                if (aliased == null)
+                if (headVendor == null)
                 {
-                    aliased = vendor;
+                    headVendor = vendor;
                     lastName = vendor.Name;
                 }
                 else if (lastName != vendor.Name)
                 {
-                    aliased = vendor;
+                    headVendor = vendor;
                     lastName = vendor.Name;
                 }
                 else
                 {
                     lastName = vendor.Name;
-                    vendor.Alias = aliased.ID;
-                    aliased.AliasedVendors.Add(vendor);
+                    vendor.Alias = headVendor.ID;
+                    headVendor.AliasedVendors.Add(vendor);
                 }
             }
 
