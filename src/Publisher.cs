@@ -193,7 +193,7 @@ namespace TrackerBox
                 mOpen = true;
                 mSettings.WriteSetting("open", mOpen);
 
-                string type = mSettings.GetString("type", "TrackerBox Publisher File");
+                mSettings.GetString("type", "TrackerBox Publisher File");
                 int version = mSettings.GetInt("version", 0);
                 // Loading happens after any upgrade so the caches see the upgraded schema and
                 // data.
@@ -778,8 +778,6 @@ namespace TrackerBox
 
             SQLiteCommand channelsCmd = Connection.CreateCommand();
             channelsCmd.CommandText = "select distinct royalty_rate from sales where vendor_id = " + cs.ID;
-
-            List<SalesRecord> records = new List<SalesRecord>();
 
             SQLiteDataReader reader = null;
             SQLiteTransaction trans = Connection.BeginTransaction();
@@ -1719,7 +1717,6 @@ namespace TrackerBox
             mAddVendorCommand.Parameters["@entry_type"].Value = entryType;
             mAddVendorCommand.Parameters["@alias"].Value = alias;
 
-            Vendor vendorToReturn = null;
             int vendorId = -1;
             if (mAddVendorCommand.ExecuteNonQuery() == 1)
             {
@@ -1732,7 +1729,7 @@ namespace TrackerBox
                 return GetVendor(vendorId);
             }
 
-            return vendorToReturn;
+            return null;
         }
 
         private void LoadAuthors()
@@ -3023,8 +3020,7 @@ namespace TrackerBox
                 vendor.Alias = 0;
             }
 
-            var iterable = mVendors.Cast<Vendor>();
-            var aliasedVendors = from vendor in iterable
+            var aliasedVendors = from vendor in mVendors
                                  where vendor.Name.ToLower().Contains("acx")
                                  orderby vendor.Name.Length
                                  select vendor;
@@ -3043,7 +3039,7 @@ namespace TrackerBox
 
             headVendor = GetVendor("Amazon Kindle", "USD", 2);
 
-            aliasedVendors = from vendor in mVendors.Cast<Vendor>()
+            aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("amazon") && !vendor.Name.ToLower().Contains("createspace")
                              orderby vendor.Name
                              select vendor;
@@ -3059,7 +3055,7 @@ namespace TrackerBox
 
             headVendor = GetVendor("Apple", "USD", 2);
 
-            aliasedVendors = from vendor in mVendors.Cast<Vendor>()
+            aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("apple") ||
                                    vendor.Name.ToLower().Contains("ibookstore")
                              orderby vendor.Name.Length
@@ -3076,7 +3072,7 @@ namespace TrackerBox
 
             headVendor = GetVendor("Google", "USD", 2);
 
-            aliasedVendors = from vendor in mVendors.Cast<Vendor>()
+            aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("google") 
                              orderby vendor.Name.Length
                              select vendor;
@@ -3092,7 +3088,7 @@ namespace TrackerBox
 
             headVendor = GetVendor("Kobo", "USD", 2);
 
-            aliasedVendors = from vendor in mVendors.Cast<Vendor>()
+            aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("kobo")
                              orderby vendor.Name.Length
                              select vendor;
@@ -3109,7 +3105,7 @@ namespace TrackerBox
             headVendor = GetVendor("Barnes & Noble", "USD", 2);
 
 
-            aliasedVendors = from vendor in mVendors.Cast<Vendor>()
+            aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("nook") ||
                                    vendor.Name.ToLower().Contains("pubit") ||
                                    vendor.Name.ToLower().Contains("barnes")
@@ -3127,7 +3123,7 @@ namespace TrackerBox
 
             headVendor = GetVendor("CreateSpace", "USD", 2);
 
-            aliasedVendors = from vendor in mVendors.Cast<Vendor>()
+            aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("createspace")
                              orderby vendor.Name.Length
                              select vendor;
@@ -3144,7 +3140,7 @@ namespace TrackerBox
             // Now handle vendors from the same source as we expect to find
             // importing files from.
 
-            var sortedVendors = from vendor in mVendors.Cast<Vendor>()
+            var sortedVendors = from vendor in mVendors
                                 where vendor.Name.ToLower().StartsWith("sw: ")
                                 orderby vendor.Name
                                 select vendor;
@@ -3174,7 +3170,7 @@ namespace TrackerBox
                 }
             }
 
-            sortedVendors = from vendor in mVendors.Cast<Vendor>()
+            sortedVendors = from vendor in mVendors
                             where vendor.Name.ToLower().StartsWith("d2d: ")
                             orderby vendor.Name
                             select vendor;

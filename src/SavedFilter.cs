@@ -177,13 +177,12 @@ namespace TrackerBox
         private void DeserializeTranstypes(String data)
         {
             StringToList<String>(data, TransTypes);
-            int temp;
             // Older filters stored types as numbers 0–4; they are mapped to names. Conversion
             // stops at the first non-numeric entry, so a list that mixes names and numbers only
             // converts the leading numbers.
             for (int i = 0; i < TransTypes.Count; i++)
             {
-                if(Int32.TryParse(TransTypes[i], out temp) == false)
+                if(Int32.TryParse(TransTypes[i], out _) == false)
                 {
                     break;
                 }

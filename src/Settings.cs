@@ -268,11 +268,10 @@ namespace TrackerBox
 			//execute the read setting command outside the command creation routine ;)
 			try
 			{
-                var output = mReadSettingCmd.ExecuteScalar();
 				// ExecuteScalar yields null when no row matches, and the cast keeps that null,
 				// which is how a missing setting is detected below. A NULL stored value comes back
 				// as DBNull, which fails the cast and leaves curValue at the default.
-				curValue = (string)(output);
+				curValue = (string)mReadSettingCmd.ExecuteScalar();
 			}
 			catch (Exception ex)
 			{
