@@ -630,7 +630,7 @@ namespace TrackerBox
                         while (reader.Read())
                         {
                             String saleCurrency = reader.GetString(3);
-                            Vendor newVendor = GetVendor("Kobo: Overdrive", saleCurrency, -1);
+                            Vendor newVendor = GetVendor("Kobo: Overdrive", saleCurrency, Vendor.VENDOR_TYPE_ANY);
 
                             updateCmd.Parameters["@vendor_id"].Value = newVendor.ID;
                             updateCmd.Parameters["@suffix"].Value = overdriveSuffix;
@@ -1647,13 +1647,13 @@ namespace TrackerBox
             }
         }
 
-        public Vendor FindVendor(string name, string currency, int type = -1)
+        public Vendor FindVendor(string name, string currency, int type = Vendor.VENDOR_TYPE_ANY)
         {
             foreach (Vendor vendor in mVendors)
             {
                 if (vendor.Name == name && vendor.Currency == currency)
                 {
-                    if (type == -1 || vendor.VendorType == type)
+                    if (type == Vendor.VENDOR_TYPE_ANY || vendor.VendorType == type)
                     {
                         return vendor;
                     }
@@ -1667,22 +1667,22 @@ namespace TrackerBox
         /// Like FindVendor, but adds the vendor when no match exists. An unspecified type (-1) is
         /// stored as 0.
         /// </summary>
-        public Vendor GetVendor(string name, string currency, int type = -1)
+        public Vendor GetVendor(string name, string currency, int type = Vendor.VENDOR_TYPE_ANY)
         {
             foreach (Vendor vendor in mVendors)
             {
                 if (vendor.Name == name && vendor.Currency == currency)
                 {
-                    if (type == -1 || vendor.VendorType == type)
+                    if (type == Vendor.VENDOR_TYPE_ANY || vendor.VendorType == type)
                     {
                         return vendor;
                     }
                 }
             }
 
-            if (type == -1)
+            if (type == Vendor.VENDOR_TYPE_ANY)
             {
-                type = 0;
+                type = Vendor.VENDOR_TYPE_RETAIL;
             }
             return AddVendor(name, currency, type);
         }
@@ -2992,13 +2992,13 @@ namespace TrackerBox
         {
             // These are the head vendors that SetDefaultVendorAliases groups other vendors under.
             // GetVendor only creates those that are missing.
-            GetVendor("ACX", "USD", 2);
-            GetVendor("Amazon Kindle", "USD", 2);
-            GetVendor("Apple", "USD", 2);
-            GetVendor("Google", "USD", 2);
-            GetVendor("Kobo", "USD", 2);
-            GetVendor("Barnes & Noble", "USD", 2);
-            GetVendor("CreateSpace", "USD", 2);
+            GetVendor("ACX", "USD", Vendor.VENDOR_TYPE_ALIAS);
+            GetVendor("Amazon Kindle", "USD", Vendor.VENDOR_TYPE_ALIAS);
+            GetVendor("Apple", "USD", Vendor.VENDOR_TYPE_ALIAS);
+            GetVendor("Google", "USD", Vendor.VENDOR_TYPE_ALIAS);
+            GetVendor("Kobo", "USD", Vendor.VENDOR_TYPE_ALIAS);
+            GetVendor("Barnes & Noble", "USD", Vendor.VENDOR_TYPE_ALIAS);
+            GetVendor("CreateSpace", "USD", Vendor.VENDOR_TYPE_ALIAS);
         }
 
         /// <summary>
@@ -3026,7 +3026,7 @@ namespace TrackerBox
                                  select vendor;
 
 
-            headVendor = GetVendor("ACX", "USD", 2);
+            headVendor = GetVendor("ACX", "USD", Vendor.VENDOR_TYPE_ALIAS);
 
             foreach (Vendor vendor in aliasedVendors)
             {
@@ -3037,7 +3037,7 @@ namespace TrackerBox
                 }
             }
 
-            headVendor = GetVendor("Amazon Kindle", "USD", 2);
+            headVendor = GetVendor("Amazon Kindle", "USD", Vendor.VENDOR_TYPE_ALIAS);
 
             aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("amazon") && !vendor.Name.ToLower().Contains("createspace")
@@ -3053,7 +3053,7 @@ namespace TrackerBox
                 }
             }
 
-            headVendor = GetVendor("Apple", "USD", 2);
+            headVendor = GetVendor("Apple", "USD", Vendor.VENDOR_TYPE_ALIAS);
 
             aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("apple") ||
@@ -3070,7 +3070,7 @@ namespace TrackerBox
                 }
             }
 
-            headVendor = GetVendor("Google", "USD", 2);
+            headVendor = GetVendor("Google", "USD", Vendor.VENDOR_TYPE_ALIAS);
 
             aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("google") 
@@ -3086,7 +3086,7 @@ namespace TrackerBox
                 }
             }
 
-            headVendor = GetVendor("Kobo", "USD", 2);
+            headVendor = GetVendor("Kobo", "USD", Vendor.VENDOR_TYPE_ALIAS);
 
             aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("kobo")
@@ -3102,7 +3102,7 @@ namespace TrackerBox
                 }
             }
 
-            headVendor = GetVendor("Barnes & Noble", "USD", 2);
+            headVendor = GetVendor("Barnes & Noble", "USD", Vendor.VENDOR_TYPE_ALIAS);
 
 
             aliasedVendors = from vendor in mVendors
@@ -3121,7 +3121,7 @@ namespace TrackerBox
                 }
             }
 
-            headVendor = GetVendor("CreateSpace", "USD", 2);
+            headVendor = GetVendor("CreateSpace", "USD", Vendor.VENDOR_TYPE_ALIAS);
 
             aliasedVendors = from vendor in mVendors
                              where vendor.Name.ToLower().Contains("createspace")

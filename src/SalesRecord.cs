@@ -176,7 +176,7 @@ namespace TrackerBox
                 {
                     // Only these exact strings are kept; anything else clears the field so the
                     // getter derives the type again.
-                    case "Borrow":
+                    case Borrow:
                     case SaleMatchBook:
                     case KENP:
                     case SaleCountdown:
@@ -235,7 +235,7 @@ namespace TrackerBox
                 transactionType = "";
             }
 
-            RecordId = -1;
+            RecordId = Publisher.RNF;
             TitleID = titleid;
             VendorID = vendorid;
             VBID = vbid;
