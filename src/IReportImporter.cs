@@ -38,24 +38,22 @@ namespace TrackerBox {
 			if (deltaMonths < 0) deltaMonths += 12;
 			// A two-month span is taken to centre on the middle month and returns its last day.
 			if (deltaMonths == 2) {
-				int dateM = endDate.Month - 1;
-				int dateY = endDate.Year;
-				if (dateM < 1) {
-					dateM += 12;
-					dateY -= 1;
+				int month = endDate.Month - 1;
+				int year = endDate.Year;
+				if (month < 1) {
+					month += 12;
+					year -= 1;
 				}
-				int dim = DateTime.DaysInMonth(dateY, dateM);
-				return new DateTime(dateY, dateM, dim);
+				return new DateTime(year, month, DateTime.DaysInMonth(year, month));
 			}
 			if (deltaMonths == 1) {
-				int dateM = startDate.Month;
-				int dateY = startDate.Year;
+				int month = startDate.Month;
+				int year = startDate.Year;
 				if (startDate.Day > 15) {
-					dateM = endDate.Month;
-					dateY = endDate.Year;
+					month = endDate.Month;
+					year = endDate.Year;
 				}
-				int dim = DateTime.DaysInMonth(dateY, dateM);
-				return new DateTime(dateY, dateM, dim);
+				return new DateTime(year, month, DateTime.DaysInMonth(year, month));
 			}
 			if (deltaMonths == 0) {
 				return new DateTime(endDate.Year, endDate.Month, DateTime.DaysInMonth(endDate.Year, endDate.Month));
