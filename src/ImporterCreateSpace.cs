@@ -34,13 +34,13 @@ namespace TrackerBox
                         && dt.CellContains("Royalty", 10)
                         && dt.CellContains("Currency", 11))
                     {
-                        DateTime dtap = GetDateTime(dt);
+                        DateTime reportDate = GetDateTime(dt);
 
                         if (!import) { return true; }
                         // Files for November 2016 and later are recognised but not imported. The
                         // user is told to use the other format instead, and true is returned so no
                         // other importer claims the file.
-                        if (dtap < new DateTime(2016, 11, 1))
+                        if (reportDate < new DateTime(2016, 11, 1))
                         {
                             return ImportKDPCreateSpace(dt);
                         }
@@ -87,14 +87,14 @@ namespace TrackerBox
 
             List<SalesRecord> list = new List<SalesRecord>();
             int i = 2;
-            int c = dt.rows;
+            int numRows = dt.rows;
 
             // The cursor is placed on the header row so that the first nextRow lands on row 2, the
             // first data row. The counter starts at 2 to match this.
             dt.setRow(1);
             while (dt.nextRow())
             {
-                Program.MainForm.UpdateProgress(++i, c, 1);
+                Program.MainForm.UpdateProgress(++i, numRows, 1);
                 string title = dt.GetString(0);
                 string author = dt.GetString(1);
                 // A blank title marks the end of the data. Any summary rows below it are not read.
@@ -116,7 +116,7 @@ namespace TrackerBox
                 string vendorName = dt.GetString(3);
 
                 // find the vendor
-                Vendor vendor = Program.CurPublisher.GetVendor(vendorName, currency, -1);
+                Vendor vendor = Program.CurPublisher.GetVendor(vendorName, currency, Vendor.VENDOR_TYPE_ANY);
 
                 // find the title
                 Title pTitle = Program.CurPublisher.GetTitle(title, eisbn, isbn);
