@@ -59,38 +59,38 @@ namespace TrackerBox
                 }
                 // The quarter and the year are taken from the last two dash-separated parts, so
                 // any earlier dashes in the name do not matter.
-                int iQ = parts.Length - 2;
-                int iY = parts.Length - 1;
+                int quarterIndex = parts.Length - 2;
+                int yearIndex = parts.Length - 1;
 
-                string dates = "";
-                switch (parts[iQ])
+                string dateText = "";
+                switch (parts[quarterIndex])
                 {
                     case "q1":
                         // At most the first four characters of the year part are used, so a suffix
                         // after the year is ignored and a shorter part goes to the parse below.
-                        dates = "3/31/" + parts[iY].Substring(0, Math.Min(4, parts[iY].Length));
+                        dateText = "3/31/" + parts[yearIndex].Substring(0, Math.Min(4, parts[yearIndex].Length));
                         break;
                     case "q2":
-                        dates = "6/30/" + parts[iY].Substring(0, Math.Min(4, parts[iY].Length));
+                        dateText = "6/30/" + parts[yearIndex].Substring(0, Math.Min(4, parts[yearIndex].Length));
                         break;
                     case "q3":
-                        dates = "9/30/" + parts[iY].Substring(0, Math.Min(4, parts[iY].Length));
+                        dateText = "9/30/" + parts[yearIndex].Substring(0, Math.Min(4, parts[yearIndex].Length));
                         break;
                     case "q4":
-                        dates = "12/31/" + parts[iY].Substring(0, Math.Min(4, parts[iY].Length));
+                        dateText = "12/31/" + parts[yearIndex].Substring(0, Math.Min(4, parts[yearIndex].Length));
                         break;
                     default:
                         break;
                 }
 
-                if (dates.Length > 0)
+                if (dateText.Length > 0)
                 {
                     try
                     {
                         // DateTime.Parse uses the current culture. A month-first string like
                         // "6/30/2019" may fail to parse, or may parse differently, under other
                         // cultures. In that case the prompt asks for the date instead.
-                        date = DateTime.Parse(dates);
+                        date = DateTime.Parse(dateText);
                     }
                     catch (Exception e)
                     {
@@ -102,20 +102,20 @@ namespace TrackerBox
                 // The user always confirms or edits the date once the name has passed the dot
                 // check, even when it parsed. Cancelling returns MinValue, and the caller treats
                 // that as an aborted import.
-                DatePrompt dtmsg = new DatePrompt();
+                DatePrompt prompt = new DatePrompt();
                 if (date != DateTime.MinValue)
                 {
-                    dtmsg.Date = date;
+                    prompt.Date = date;
                 }
                 else
                 {
-                    dtmsg.Date = DateTime.Now;
-                    dtmsg.SetLabel("TrackerBox cannot determine the period of time this file covers. Please select the last day of the period and click 'Ok'. Clicking cancel will abort the import of the file.");
+                    prompt.Date = DateTime.Now;
+                    prompt.SetLabel("TrackerBox cannot determine the period of time this file covers. Please select the last day of the period and click 'Ok'. Clicking cancel will abort the import of the file.");
                 }
-                dtmsg.FileName = fileName;
-                if (dtmsg.ShowDialog(Program.MainForm) == DialogResult.OK)
+                prompt.FileName = fileName;
+                if (prompt.ShowDialog(Program.MainForm) == DialogResult.OK)
                 {
-                    date = dtmsg.Date;
+                    date = prompt.Date;
                 }
                 else
                 {
@@ -147,11 +147,11 @@ namespace TrackerBox
             // look for a title that matches the one in the data we are currently importing
             dt.setRow(0);
             List<SalesRecord> list = new List<SalesRecord>();
-            int c = dt.rows;
+            int numRows = dt.rows;
             int i = 0;
             while (dt.nextRow())
             {
-                Program.MainForm.UpdateProgress(++i, c,1);
+                Program.MainForm.UpdateProgress(++i, numRows,1);
                 // the title comes first in Epics report
                 if (dt.GetString(0).Length == 0)
                 {
