@@ -64,11 +64,11 @@ namespace TrackerBox
             // treated as preamble.
             dt.setRow(5);
 
-            int c = dt.rows;
+            int numRows = dt.rows;
             int i = 0;
             while (dt.nextRow())
             {
-                Program.MainForm.UpdateProgress(++i, c, 1);
+                Program.MainForm.UpdateProgress(++i, numRows, 1);
                 string isbn = dt.GetString(2);
                 // Blank rows and rows whose identifier starts with "Totals" are subtotal or spacer
                 // lines and are skipped.

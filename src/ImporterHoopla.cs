@@ -81,14 +81,14 @@ namespace TrackerBox
             string saleType = "Borrow";
 
             // look for a title that matches the one in the data we are currently importing
-            int c = dt.rows;
+            int numRows = dt.rows;
             int i = 0;
 
             // The cursor is set to the header row, so the first nextRow reads the first data row.
             dt.setRow(5);
             while (dt.nextRow())
             {
-                Program.MainForm.UpdateProgress(++i, c, 1);
+                Program.MainForm.UpdateProgress(++i, numRows, 1);
                 // This layout uses month-first dates, for example 07-04-2020. The second layout
                 // uses year-first dates.
                 DateTime date = dt.GetDate(1, "MM-dd-yyyy");
@@ -155,14 +155,14 @@ namespace TrackerBox
             string saleType = "Borrow";
 
             // look for a title that matches the one in the data we are currently importing
-            int c = dt.rows;
+            int numRows = dt.rows;
             int i = 0;
 
             // Row 0 is the header, so the first nextRow reads row 1.
             dt.setRow(0);
             while (dt.nextRow())
             {
-                Program.MainForm.UpdateProgress(++i, c, 1);
+                Program.MainForm.UpdateProgress(++i, numRows, 1);
                 DateTime date = dt.GetDate(1, "yyyy-MM-dd");
 
                 string title = dt.GetString(2);
