@@ -22,38 +22,38 @@ namespace TrackerBox
             // not recognised.
             if (dt != null && dt.rows > 0 && dt.name == "Summary")
             {
-                IDataTable dtInfo = dc.Table(1);
-                if (dtInfo != null && dtInfo.rows > 0 && dtInfo.name == "Details")
+                IDataTable details = dc.Table(1);
+                if (details != null && details.rows > 0 && details.name == "Details")
                 {
-                    dtInfo.setRow(0);
-                    if (dtInfo.columns == 19)
+                    details.setRow(0);
+                    if (details.columns == 19)
                     {
-                        if (dtInfo.GetString(0) == "Read date" &&
-                           dtInfo.GetString(2) == "eISBN" &&
-                           dtInfo.GetString(3) == "Author" &&
-                           dtInfo.GetString(4) == "Title" &&
-                           dtInfo.GetString(10) == "Reads" &&
-                           dtInfo.GetString(13) == "Total in payable currency" &&
-                           dtInfo.GetString(14) == "Payable Currency")
+                        if (details.GetString(0) == "Read date" &&
+                           details.GetString(2) == "eISBN" &&
+                           details.GetString(3) == "Author" &&
+                           details.GetString(4) == "Title" &&
+                           details.GetString(10) == "Reads" &&
+                           details.GetString(13) == "Total in payable currency" &&
+                           details.GetString(14) == "Payable Currency")
                         {
                             if (!import) { return true; }
-                            return ImportKoboPlusV1(dtInfo);
+                            return ImportKoboPlusV1(details);
                         }
                     }
-                    else if (dtInfo.columns == 27)
+                    else if (details.columns == 27)
                     {                    
                         // nonKoboPlus
-                        if(dtInfo.GetString(0) == "Date" &&
-                            dtInfo.GetString(4) == "Content Type" &&
-                            dtInfo.GetString(5) == "Total Qty" &&
-                            dtInfo.GetString(10) == "eISBN" &&
-                            dtInfo.GetString(11) == "Author" &&
-                            dtInfo.GetString(12) == "Title" &&
-                            dtInfo.GetString(24) == "Net Due (Payable Currency)" &&
-                            dtInfo.GetString(25) == "Payable Currency")
+                        if(details.GetString(0) == "Date" &&
+                            details.GetString(4) == "Content Type" &&
+                            details.GetString(5) == "Total Qty" &&
+                            details.GetString(10) == "eISBN" &&
+                            details.GetString(11) == "Author" &&
+                            details.GetString(12) == "Title" &&
+                            details.GetString(24) == "Net Due (Payable Currency)" &&
+                            details.GetString(25) == "Payable Currency")
                         {
                             if (!import) { return true; }
-                            return ImportV2(dtInfo);
+                            return ImportV2(details);
                         }
                     }
                 }
@@ -72,14 +72,14 @@ namespace TrackerBox
             List<SalesRecord> list = new List<SalesRecord>();
             
             dt.setRow(0);
-            int c = dt.rows;
+            int numRows = dt.rows;
             int i = 0;
 
             string vendorName = "Kobo";
 
             while (dt.nextRow())
             {
-                Program.MainForm.UpdateProgress(++i, c, 1);
+                Program.MainForm.UpdateProgress(++i, numRows, 1);
 
                 DateTime date = dt.GetDate(0, "MM-dd-yyyy");
 
@@ -121,12 +121,12 @@ namespace TrackerBox
                 }
 
 
-                int sale = dt.GetInt(5, null);
+                int quantity = dt.GetInt(5, null);
                 // The signed quantity is split into sold and returned parts. For example, -3 gives
                 // sold 0, returned 3 and net -3, while 5 gives sold 5, returned 0 and net 5.
-                int sold = sale > 0 ? sale : 0;
-                int returned = sale < 0 ? Math.Abs(sale) : 0;
-                int net = sale;
+                int sold = quantity > 0 ? quantity : 0;
+                int returned = quantity < 0 ? Math.Abs(quantity) : 0;
+                int net = quantity;
                 decimal netRoyaltyDollars = dt.GetDecimal(24, null);
 
                 // Rows with a quantity of zero are not saved, even if they carry a royalty amount.
@@ -160,14 +160,14 @@ namespace TrackerBox
 
             dt.setRow(0);
 
-            int c = dt.rows;
+            int numRows = dt.rows;
             int i = 0;
 
             string vendorName = "Kobo";
 
             while (dt.nextRow())
             {
-                Program.MainForm.UpdateProgress(++i, c, 1);
+                Program.MainForm.UpdateProgress(++i, numRows, 1);
 
                 DateTime date = dt.GetDate(0, "MM-dd-yyyy");
 
