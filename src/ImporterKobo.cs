@@ -194,19 +194,18 @@ namespace TrackerBox
                 }
 
                 int reads = dt.GetInt(10, null);
-                int sold = 0;
-                // Reads are not sales. Sold stays 0, and a positive read count is put in the
-                // returned variable, with negative counts clamped to 0.
-                int returned = reads > 0 ? reads : 0;
-                int net = reads;
+                int returned = 0;
+                // Reads are borrows. Returned stays 0, and a positive read count is put in the
+                // sold variable, with negative counts clamped to 0.
+                int sold = reads > 0 ? reads : 0;
                 decimal netRoyaltyDollars = dt.GetDecimal(13, null);
 
-                // Rows with zero reads are skipped, because sold is always 0 here.
-                if (returned != 0 || sold != 0 || reads != 0)
+                // Rows with zero reads are skipped, because returned is always 0 here.
+                if (sold != 0 || returned != 0 || reads != 0)
                 {
                     Edition edition = Program.CurPublisher.GetEdition(eisbn, isbn, pTitle.ID);
                     SalesRecord sr = new SalesRecord(pTitle.ID, vendor.ID, eisbn, isbn, date,
-                        returned, sold, reads, netRoyaltyDollars, vendor.Currency, "", edition.Type,"Borrow");
+                        sold, returned, reads, netRoyaltyDollars, vendor.Currency, "", edition.Type,"Borrow");
                     ReportImporter.AddSalesRecord(list, sr);
                 }
             }
