@@ -91,16 +91,16 @@ namespace TrackerBox
             int current = 0;
             while (dt.nextRow()) {
                 Program.MainForm.UpdateProgress(++current, rows, 1);
-                string formatName = dt.GetString(3);
+                string sku = dt.GetString(3);
                 // These codes head the fee and tax lines, which come after the title rows; reading
                 // stops at the first of them, so any title rows after it are never read.
-                if (formatName == "FREIGHT/DRM" || formatName == "TAX-SIBI" || formatName == "DSFUL" || formatName == "CC_FEE")
+                if (sku == "FREIGHT/DRM" || sku == "TAX-SIBI" || sku == "DSFUL" || sku == "CC_FEE")
                     break;
                 string isbn = dt.GetString(2);
 
-                string currencyCode = dt.GetString(75);
-                string countryCode = dt.GetString(39);
-                Vendor vendor = Program.CurPublisher.GetVendor(currencyCode, countryCode);
+                string market = dt.GetString(75);
+                string currencyCode = dt.GetString(39);
+                Vendor vendor = Program.CurPublisher.GetVendor(market, currencyCode);
 
                 string periodName = dt.GetString(40);
                 // A row without a period, such as a blank line, holds no sale and is skipped.
@@ -147,16 +147,16 @@ namespace TrackerBox
                 if (author.Contains(",")) {
                     string[] authorArr = author.Split(',');
                     if (authorArr.Length >= 2) {
-                        string fn = "";
-                        fn = authorArr[1].Trim();
+                        string givenNames = "";
+                        givenNames = authorArr[1].Trim();
                         if (authorArr.Length > 2) {
                             for (int i = 2; i < authorArr.Length; ++i) {
                                 if (authorArr[i].Trim().Length > 0) {
-                                    fn += " " + authorArr[i].Trim();
+                                    givenNames += " " + authorArr[i].Trim();
                                 }
                             }
                         }
-                        author = fn;
+                        author = givenNames;
                         if (author.Length > 0)
                             author += " ";
                         author += authorArr[0].Trim();
@@ -168,11 +168,11 @@ namespace TrackerBox
                 int returnQuantity = dt.GetInt(42, null);
                 decimal proceeds = dt.GetDecimal(52, null);
 
-                Title tbTitle = Program.CurPublisher.GetTitle(title, formatName, isbn);
+                Title tbTitle = Program.CurPublisher.GetTitle(title, sku, isbn);
                 // An unknown title goes through reconciliation; if that yields no title the row is
                 // skipped, not stored.
                 if (tbTitle == null) {
-                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, formatName, isbn, tbAuthor, 2);
+                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, sku, isbn, tbAuthor, 2);
                     if (tbTitle == null)
                         continue;
                 }
@@ -181,9 +181,9 @@ namespace TrackerBox
                 // Rows with no sold, returned or net copies are dropped, even if they carry
                 // proceeds.
                 if (quantity != 0 || returnQuantity != 0 || netQuantity != 0) {
-                    Edition tbEdition = Program.CurPublisher.GetEdition(formatName, isbn, tbTitle.ID);
+                    Edition tbEdition = Program.CurPublisher.GetEdition(sku, isbn, tbTitle.ID);
                     SalesRecord sr = new SalesRecord(tbTitle.ID, vendor.ID,
-                                                        formatName, isbn,
+                                                        sku, isbn,
                                                         periodDate,
                                                         quantity, returnQuantity, netQuantity,
                                                         proceeds,
@@ -220,13 +220,13 @@ namespace TrackerBox
                 Program.MainForm.UpdateProgress(++current, rows, 1);
                 int isbnCol = 20;
                 int idCol = 22;
-                string type1 = dt.GetString(19);
-                string type2 = dt.GetString(21);
+                string mainIdType = dt.GetString(19);
+                string altIdType = dt.GetString(21);
                 // When neither id type is an ISBN, column 20 is used as the ISBN and column 22 as
                 // the id.
-                if (type1 == "ISBN-13" || type1 == "ISBN-10")
+                if (mainIdType == "ISBN-13" || mainIdType == "ISBN-10")
                     isbnCol = 20;
-                else if (type2 == "ISBN-13" || type2 == "ISBN-10")
+                else if (altIdType == "ISBN-13" || altIdType == "ISBN-10")
                     isbnCol = 22;
                 if (isbnCol == 20)
                     idCol = 22;
@@ -249,16 +249,16 @@ namespace TrackerBox
                 if (author.Contains(",")) {
                     string[] authorArr = author.Split(',');
                     if (authorArr.Length >= 2) {
-                        string fn = "";
-                        fn = authorArr[1].Trim();
+                        string givenNames = "";
+                        givenNames = authorArr[1].Trim();
                         if (authorArr.Length > 2) {
                             for (int i = 2; i < authorArr.Length; ++i) {
                                 if (authorArr[i].Trim().Length > 0) {
-                                    fn += " " + authorArr[i].Trim();
+                                    givenNames += " " + authorArr[i].Trim();
                                 }
                             }
                         }
-                        author = fn;
+                        author = givenNames;
                         if (author.Length > 0)
                             author += " ";
                         author += authorArr[0].Trim();
