@@ -55,7 +55,7 @@ namespace TrackerBox
             int current = 0;
             while (dt.nextRow()) {
                 Program.MainForm.UpdateProgress(++current, rows, 1);
-                string formatName = "";
+                string vbid = "";
                 // Also, Mackin doesn't have any real info about edition numbers or formats
                 string isbn = Utils.TryFormatISBN(dt.GetString(5));
                 if (isbn.Length == 0)
@@ -63,9 +63,9 @@ namespace TrackerBox
 
                 string title = dt.GetString(0);
 
-                Title tbTitle = Program.CurPublisher.GetTitle(title, formatName, isbn);
+                Title tbTitle = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (tbTitle == null) {
-                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, formatName, isbn, null, 1);
+                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, null, 1);
                     if (tbTitle == null)
                         continue;
                 }
@@ -75,17 +75,17 @@ namespace TrackerBox
                 // The report has no return figures, so every quantity counts as a net sale.
                 int netQuantity = quantity;
                 decimal proceeds = dt.GetDecimal(9, null);
-                string shipping = "";
+                string royaltyRate = "";
 
                 if (tbTitle != null) {
-                    Edition tbEdition = Program.CurPublisher.GetEdition(formatName, isbn, tbTitle.ID);
+                    Edition tbEdition = Program.CurPublisher.GetEdition(vbid, isbn, tbTitle.ID);
                     SalesRecord sr = new SalesRecord(tbTitle.ID, vendor.ID,
-                                                        formatName, isbn,
+                                                        vbid, isbn,
                                                         periodDate,
                                                         quantity, returnQuantity, netQuantity,
                                                         proceeds,
                                                         vendor.Currency,
-                                                        shipping,
+                                                        royaltyRate,
                                                         tbEdition.Type, "");
                     ReportImporter.AddSalesRecord(srRecords, sr);
                 }
