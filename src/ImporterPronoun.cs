@@ -54,13 +54,11 @@ namespace TrackerBox
             string isbn = "";
             string title = "";
             int rows = dt.rows;
-            int current = 0;
             // Starts at the header row; the header line has text in both its first cells, so it is
             // taken as a title line and skipped by the continue below.
             for (int i = 6; i < dt.rows; ++i) {
                 dt.setRow(i);
-                current = i;
-                Program.MainForm.UpdateProgress(current, rows, 1);// Do this first because of all continue statements
+                Program.MainForm.UpdateProgress(i, rows, 1);// Do this first because of all continue statements
                 // A title line only sets the ISBN and title carried into the channel lines below
                 // it.
                 if (dt.GetString(0).Length > 0 && dt.GetString(1).Length > 0) {
@@ -75,29 +73,27 @@ namespace TrackerBox
                 string currencyCode = "USD"; // Pronoun reports in USD (Wooo)
                 Vendor vendor = Program.CurPublisher.GetVendor(vendorName, currencyCode);
 
-                // The title is passed in the title-name position and the ISBN as the id, with an
-                // empty edition.
-                string formatName = title;
-                string edition = "";
-                string id = isbn;
+                // The title and ISBN carried from the title line are passed with an
+                // empty vbid.
+                string vbid = "";
 
                 int quantity = dt.GetInt(3, null);
                 int returnQuantity = 0;
                 int netQuantity = quantity;
                 decimal proceeds = dt.GetDecimal(6, null);
 
-                Title tbTitle = Program.CurPublisher.GetTitle(formatName, edition, id);
+                Title tbTitle = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (tbTitle == null) {
-                    tbTitle = ReportImporter.ReconcileTitle(vendor, formatName, edition, id, null, 1);
+                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, null, 1);
                     if (tbTitle == null)
                         continue;
                 }
 
                 if (quantity != 0 || returnQuantity != 0 || netQuantity != 0) {
                     if (tbTitle != null) {
-                        Edition tbEdition = Program.CurPublisher.GetEdition(edition, id, tbTitle.ID);
+                        Edition tbEdition = Program.CurPublisher.GetEdition(vbid, isbn, tbTitle.ID);
                         SalesRecord sr = new SalesRecord(tbTitle.ID, vendor.ID,
-                                                            edition, id,
+                                                            vbid, isbn,
                                                             periodDate,
                                                             quantity, returnQuantity, netQuantity,
                                                             proceeds,
