@@ -60,10 +60,10 @@ namespace TrackerBox
                     continue;
                 }
 
-                string formatName = dt.GetString(9);
+                string title = dt.GetString(9);
                 // The ISBN is the edition key; Scribd rows carry no separate id.
-                string edition = Utils.FormatISBN(dt.GetString(8));
-                string id = "";
+                string isbn = Utils.FormatISBN(dt.GetString(8));
+                string vbid = "";
                 string authors = dt.GetString(10);
                 DateTime periodDate = dt.GetDate(14, "MM/dd/yyyy", null); // Convert "10/03/2011" periodName to Date
 
@@ -71,9 +71,9 @@ namespace TrackerBox
                 if (authors.Length > 0)
                     tbAuthor = Program.CurPublisher.AddAuthor(authors);
 
-                Title tbTitle = Program.CurPublisher.GetTitle(formatName, id, edition);
+                Title tbTitle = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (tbTitle == null) {
-                    tbTitle = ReportImporter.ReconcileTitle(vendor, formatName, id, edition, tbAuthor, 1);
+                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, tbAuthor, 1);
                     if (tbTitle == null)
                         continue;
                 }
@@ -87,9 +87,9 @@ namespace TrackerBox
                 string countryCode = dt.GetString(17);
 
                 if (tbTitle != null) {
-                    Edition tbEdition = Program.CurPublisher.GetEdition(id, edition, tbTitle.ID);
+                    Edition tbEdition = Program.CurPublisher.GetEdition(vbid, isbn, tbTitle.ID);
                     SalesRecord sr = new SalesRecord(tbTitle.ID, vendor.ID,
-                                                        id, edition,
+                                                        vbid, isbn,
                                                         periodDate,
                                                         quantity, returnQuantity, netQuantity,
                                                         proceeds,
