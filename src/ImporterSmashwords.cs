@@ -81,8 +81,8 @@ namespace TrackerBox
             }
 
             dt.setRow(0);
-            int quantityd = cm.Index(ColumnMapper.ColTypes.Sold);
-            int revenued = cm.Index(ColumnMapper.ColTypes.NetIncome);
+            int quantityCol = cm.Index(ColumnMapper.ColTypes.Sold);
+            int revenueCol = cm.Index(ColumnMapper.ColTypes.NetIncome);
             string currencyCode = cm.columnNames[ColumnMapper.ColTypes.NetIncome];
             // The currency is the three letters after "(" in the income header, e.g. "Final Amount
             // (USD)" gives "USD".
@@ -95,10 +95,10 @@ namespace TrackerBox
                 int rows = dt.rows;
                 while (dt.nextRow()) {
                     Program.MainForm.UpdateProgress(++current, rows, 1);
-                    string transType1 = dt.GetString(cm.Index(ColumnMapper.ColTypes.TransType)).ToLower();
+                    string transType = dt.GetString(cm.Index(ColumnMapper.ColTypes.TransType)).ToLower();
                     // Only sales, retailer sales and refunds become records; every other
                     // transaction type is ignored.
-                    if (transType1 == "sale" || transType1 == "refunded sale" || transType1 == "retailer sale") {
+                    if (transType == "sale" || transType == "refunded sale" || transType == "retailer sale") {
 
                         string vendorName = dt.GetString(cm.Index(ColumnMapper.ColTypes.Vendor));
                         // Channels other than Smashwords itself get an "SW: " prefix so each
@@ -119,10 +119,10 @@ namespace TrackerBox
                         }
 
                         string id = Utils.StripQuotes(dt.GetString(cm.Index(ColumnMapper.ColTypes.VBID)));
-                        string edition = Utils.FormatISBN(Utils.StripQuotes(dt.GetString(cm.Index(ColumnMapper.ColTypes.ISBN))));
-                        Title tbTitle = Program.CurPublisher.GetTitle(title, id, edition);
+                        string isbn = Utils.FormatISBN(Utils.StripQuotes(dt.GetString(cm.Index(ColumnMapper.ColTypes.ISBN))));
+                        Title tbTitle = Program.CurPublisher.GetTitle(title, id, isbn);
                         if (tbTitle == null) {
-                            tbTitle = ReportImporter.ReconcileTitle(vendor, title, id, edition, tbAuthor, 1);
+                            tbTitle = ReportImporter.ReconcileTitle(vendor, title, id, isbn, tbAuthor, 1);
                             if (tbTitle == null)
                                 continue;
                         }
@@ -133,19 +133,19 @@ namespace TrackerBox
                         decimal returnQuantity = 0;
                         decimal netQuantity = 0;
 
-                        decimal quantityRaw = dt.GetDecimal(quantityd, null);
-                        decimal proceeds = dt.GetDecimal(revenued, null);
+                        decimal quantityRaw = dt.GetDecimal(quantityCol, null);
+                        decimal proceeds = dt.GetDecimal(revenueCol, null);
 
                         // A negative sale quantity is booked as a return, e.g. -2 gives 0 sold and
                         // 2 returned.
-                        if (transType1 == "sale" || transType1 == "retailer sale") {
+                        if (transType == "sale" || transType == "retailer sale") {
                             quantity = quantityRaw;
                             if (quantity < 0) {
                                 returnQuantity = quantity * -1;
                                 quantity = 0;
                             }
                         }
-                        else if (transType1 == "refunded sale") {
+                        else if (transType == "refunded sale") {
                             returnQuantity = quantityRaw;
                             // A refund counts as returned copies, with the proceeds sign flipped.
                             proceeds *= -1;
@@ -163,9 +163,9 @@ namespace TrackerBox
                             countryCode = dt.GetString(cm.Index(ColumnMapper.ColTypes.Country));
 
                         if (tbTitle != null) {
-                            Edition tbEdition = Program.CurPublisher.GetEdition(id, edition, tbTitle.ID);
+                            Edition tbEdition = Program.CurPublisher.GetEdition(id, isbn, tbTitle.ID);
                             SalesRecord sr = new SalesRecord(tbTitle.ID, vendor.ID,
-                                                                id, edition,
+                                                                id, isbn,
                                                                 periodDate,
                                                                 (int)quantity, (int)returnQuantity, (int)netQuantity,
                                                                 proceeds,
@@ -198,8 +198,8 @@ namespace TrackerBox
             for (int i = 1; i < dt.rows; ++i) {
                 Program.MainForm.UpdateProgress(i, rows, 1);
                 dt.setRow(i);
-                string transType1 = dt.GetString(cm.Index(ColumnMapper.ColTypes.TransType)).ToLower();
-                if (transType1 == "sale" || transType1 == "refunded sale" || transType1 == "retailer sale" || transType1 == "gift") {
+                string transType = dt.GetString(cm.Index(ColumnMapper.ColTypes.TransType)).ToLower();
+                if (transType == "sale" || transType == "refunded sale" || transType == "retailer sale" || transType == "gift") {
 
                     string vendorName = dt.GetString(cm.Index(ColumnMapper.ColTypes.Vendor));
                     if (vendorName.ToLower().Contains("smashwords") == false)
@@ -216,10 +216,10 @@ namespace TrackerBox
                     }
 
                     string id = Utils.StripQuotes(dt.GetString(cm.Index(ColumnMapper.ColTypes.VBID)));
-                    string edition = Utils.FormatISBN(Utils.StripQuotes(dt.GetString(cm.Index(ColumnMapper.ColTypes.ISBN))));
-                    Title tbTitle = Program.CurPublisher.GetTitle(title, id, edition);
+                    string isbn = Utils.FormatISBN(Utils.StripQuotes(dt.GetString(cm.Index(ColumnMapper.ColTypes.ISBN))));
+                    Title tbTitle = Program.CurPublisher.GetTitle(title, id, isbn);
                     if (tbTitle == null) {
-                        tbTitle = ReportImporter.ReconcileTitle(vendor, title, id, edition, tbAuthor, 1);
+                        tbTitle = ReportImporter.ReconcileTitle(vendor, title, id, isbn, tbAuthor, 1);
                         if (tbTitle == null)
                             continue;
                     }
@@ -234,10 +234,10 @@ namespace TrackerBox
                     decimal proceeds = dt.GetDecimal(cm.Index(ColumnMapper.ColTypes.NetIncome), null);
 
                     // A positive sale or gift quantity is a plain sale.
-                    if ((transType1 == "sale" || transType1 == "retailer sale" || transType1 == "gift") && quantityRaw > 0) {
+                    if ((transType == "sale" || transType == "retailer sale" || transType == "gift") && quantityRaw > 0) {
                         quantity = (int)quantityRaw;
                     }
-                    else if (transType1 == "refunded sale") {
+                    else if (transType == "refunded sale") {
                         quantity = (int)quantityRaw;
                         returnQuantity = (int)quantityRaw;
                         proceeds = 0;
@@ -250,11 +250,11 @@ namespace TrackerBox
 
                     string countryCode = dt.GetString(cm.Index(ColumnMapper.ColTypes.Country));
                     if (tbTitle != null) {
-                        Edition tbEdition = Program.CurPublisher.GetEdition(id, edition, tbTitle.ID);
+                        Edition tbEdition = Program.CurPublisher.GetEdition(id, isbn, tbTitle.ID);
                         SalesRecord sr = new SalesRecord(tbTitle.ID, vendor.ID,
-                                                            id, edition,
+                                                            id, isbn,
                                                             periodDate,
-                                                            (int)quantity, (int)returnQuantity, (int)netQuantity,
+                                                            quantity, returnQuantity, netQuantity,
                                                             proceeds,
                                                             currencyCode,
                                                             countryCode,
