@@ -72,9 +72,8 @@ namespace TrackerBox
                 string vendorName = "Streetlib: " + dt.GetString(6);
                 string currency = dt.GetString(19);
 
-                string formatName = "";
-                string edition = Utils.FormatISBN(dt.GetString(2));
-                string id = "";
+                string isbn = Utils.FormatISBN(dt.GetString(2));
+                string vbid = "";
                 string title = dt.GetString(3);
                 string authors = dt.GetString(4);
                 DateTime periodDate = dt.GetDate(1, "yyyy-MM-dd", null); // Convert "2011-05-17" periodName to Date
@@ -85,9 +84,9 @@ namespace TrackerBox
                 // converted currency.
                 Vendor vendor = Program.CurPublisher.GetVendor(vendorName, currency);
 
-                Title tbTitle = Program.CurPublisher.GetTitle(title, id, edition);
+                Title tbTitle = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (tbTitle == null) {
-                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, id, edition, author, 1);
+                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, author, 1);
                     if (tbTitle == null)
                         continue;
                 }
@@ -98,13 +97,13 @@ namespace TrackerBox
                 // so it checks the quantity alone.
                 if (quantity != 0 || returnQuantity != 0 || netQuantity != 0) {
                     decimal proceeds = dt.GetDecimal(18, null);
-                    string locale = dt.GetString(8);
+                    string transType = dt.GetString(8);
                     // A "rent" order is stored as a borrow; every other order type is stored as a
                     // sale.
-                    if (locale.ToLower() == "rent")
-                        locale = "Borrow";
+                    if (transType.ToLower() == "rent")
+                        transType = "Borrow";
                     else
-                        locale = "Sale";
+                        transType = "Sale";
                     // Negative revenue means a return: the quantity moves to returns, so 2 copies
                     // give 0 sold, 2 returned, net -2.
                     if (proceeds < 0) {
@@ -114,15 +113,15 @@ namespace TrackerBox
                     }
 
                     if (tbTitle != null) {
-                        Edition tbEdition = Program.CurPublisher.GetEdition(id, edition, tbTitle.ID);
+                        Edition tbEdition = Program.CurPublisher.GetEdition(vbid, isbn, tbTitle.ID);
                         SalesRecord sr = new SalesRecord(tbTitle.ID, vendor.ID,
-                                                            formatName, edition,
+                                                            vbid, isbn,
                                                             periodDate,
                                                             quantity, returnQuantity, netQuantity,
                                                             proceeds,
                                                             currency,
                                                             dt.GetString(11),
-                                                            tbEdition.Type, locale);
+                                                            tbEdition.Type, transType);
                         ReportImporter.AddSalesRecord(srRecords, sr);
                     }
                 }
@@ -149,9 +148,8 @@ namespace TrackerBox
                 string vendorName = "Streetlib: " + dt.GetString(6);
                 string currency = dt.GetString(24);
 
-                string formatName = "";
-                string edition = Utils.FormatISBN(dt.GetString(2));
-                string id = "";
+                string isbn = Utils.FormatISBN(dt.GetString(2));
+                string vbid = "";
                 string title = dt.GetString(3);
                 string authors = dt.GetString(4);
                 DateTime periodDate = dt.GetDate(1, "MM-dd-yyyy", null);
@@ -160,9 +158,9 @@ namespace TrackerBox
                 Author author = Program.CurPublisher.AddAuthor(authors);
                 Vendor vendor = Program.CurPublisher.GetVendor(vendorName, currency);
 
-                Title tbTitle = Program.CurPublisher.GetTitle(title, id, edition);
+                Title tbTitle = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (tbTitle == null) {
-                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, id, edition, author, 1);
+                    tbTitle = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, author, 1);
                     if (tbTitle == null)
                         continue;
                 }
@@ -171,11 +169,11 @@ namespace TrackerBox
                 int netQuantity = quantity + returnQuantity;
                 if (quantity != 0 || returnQuantity != 0 || netQuantity != 0) {
                     decimal proceeds = dt.GetDecimal(23, null);
-                    string locale = dt.GetString(8);
-                    if (locale.ToLower() == "rent")
-                        locale = "Borrow";
+                    string transType = dt.GetString(8);
+                    if (transType.ToLower() == "rent")
+                        transType = "Borrow";
                     else
-                        locale = "Sale";
+                        transType = "Sale";
                     // Negative revenue turns the row into a return, as in ImportV1.
                     if (proceeds < 0) {
                         returnQuantity = quantity;
@@ -184,15 +182,15 @@ namespace TrackerBox
                     }
 
                     if (tbTitle != null) {
-                        Edition tbEdition = Program.CurPublisher.GetEdition(id, edition, tbTitle.ID);
+                        Edition tbEdition = Program.CurPublisher.GetEdition(vbid, isbn, tbTitle.ID);
                         SalesRecord sr = new SalesRecord(tbTitle.ID, vendor.ID,
-                                                            formatName, edition,
+                                                            vbid, isbn,
                                                             periodDate,
                                                             quantity, returnQuantity, netQuantity,
                                                             proceeds,
                                                             currency,
                                                             dt.GetString(11),
-                                                            tbEdition.Type, locale);
+                                                            tbEdition.Type, transType);
                         ReportImporter.AddSalesRecord(srRecords, sr);
                     }
                 }
