@@ -53,29 +53,29 @@ namespace TrackerBox {
 
 			while (dt.nextRow()) {
 				Program.MainForm.UpdateProgress(++rowCount, totalRows, 1);
-				string vendor = "Vearsa: ";
+				string vendorName = "Vearsa: ";
 				string saleGroup = dt.GetString(6);
 				string outlet = dt.GetString(7);
-				vendor += saleGroup;
+				vendorName += saleGroup;
 				// Vendor name joins sale group and outlet, e.g. "Vearsa: Retail: Store"; an empty
 				// outlet leaves only the group.
-				if (outlet.Length > 0) vendor += ": " + outlet;
+				if (outlet.Length > 0) vendorName += ": " + outlet;
 				string currency = dt.GetString(10);
-				Vendor vnd = Program.CurPublisher.GetVendor(vendor, currency, -1);
+				Vendor vendor = Program.CurPublisher.GetVendor(vendorName, currency, Vendor.VENDOR_TYPE_ANY);
 
 				string title = dt.GetString(0);
-				string authors = "";
+				string vbid = "";
 				string isbn = Utils.FormatISBN(dt.GetString(1));
-				Title t = Program.CurPublisher.GetTitle(title, authors, isbn);
+				Title t = Program.CurPublisher.GetTitle(title, vbid, isbn);
 				if (t == null) {
-					t = ReportImporter.ReconcileTitle(vnd, title, authors, isbn, null, 1);
+					t = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, null, 1);
 					// Rows whose title stays unresolved are dropped.
 					if (t == null) continue;
 				}
 
-				int dist = dt.GetInt(11); 
-				int ret = 0;
-				int net = dist;
+				int units = dt.GetInt(11); 
+				int returned = 0;
+				int net = units;
 				decimal amount = 0;
 				// Revenue is read from the column matching the row's currency; any other currency
 				// records an amount of zero.
@@ -88,8 +88,8 @@ namespace TrackerBox {
 				if (format.Contains(" Read")) type = "Borrow";
 
 				if (t != null) {
-					Edition re = Program.CurPublisher.GetEdition(authors, isbn, t.ID);
-					SalesRecord sr = new SalesRecord(t.ID, vnd.ID, authors, isbn, salesDate, dist, ret, net, amount, vnd.Currency, type, re.Type, type);
+					Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, t.ID);
+					SalesRecord sr = new SalesRecord(t.ID, vendor.ID, vbid, isbn, salesDate, units, returned, net, amount, vendor.Currency, type, edition.Type, type);
 					ReportImporter.AddSalesRecord(salesRecords, sr);
 				}
 			}
