@@ -101,7 +101,7 @@ namespace TrackerBox
                 {
                     // get all the desired strings from the table
                     string asin = dt.GetString(1);
-                    string eAsin = "";
+                    string isbn = "";
 
                     // A header row can appear again inside the data; when its column 17 reads
                     // "Royalty Earned" (line breaks folded to spaces), earnings are read from 17
@@ -137,7 +137,7 @@ namespace TrackerBox
 
                     // One vendor is kept per payee, named vendor plus payee, so earnings for
                     // different payees stay apart.
-                    Vendor vendor = Program.CurPublisher.GetVendor(vendorName + ": " + payeeName, "USD", -1);
+                    Vendor vendor = Program.CurPublisher.GetVendor(vendorName + ": " + payeeName, "USD", Vendor.VENDOR_TYPE_ANY);
 
                     // check the author
                     Author auth = null;
@@ -145,14 +145,14 @@ namespace TrackerBox
                         auth = Program.CurPublisher.AddAuthor(author);
 
                     // check the title
-                    Title t = Program.CurPublisher.GetTitle(title, asin, eAsin);
+                    Title t = Program.CurPublisher.GetTitle(title, asin, isbn);
 
                     // When no title matches by name and identifier, the user reconciles it as an
                     // audiobook edition; rows still unmatched are dropped.
                     if (t == null)
                     {
                         t = ReportImporter.ReconcileTitle(vendor,
-                                  title, asin, eAsin, auth,
+                                  title, asin, isbn, auth,
                                   Program.CurPublisher.GetEditionTypeId(Publisher.EDITION_AUDIOBOOK));
 
                         if (t == null)
@@ -161,12 +161,12 @@ namespace TrackerBox
 
                     if (t != null)
                     {
-                        Edition ed = Program.CurPublisher.GetEdition(asin, eAsin, t.ID);
+                        Edition ed = Program.CurPublisher.GetEdition(asin, isbn, t.ID);
 
                         // The report has no refund column, so refunds are 0 and net units equal
                         // units sold.
                         SalesRecord newRecord = new SalesRecord(t.ID, vendor.ID, asin,
-                                    eAsin, reportDate, unitsSold, 0, unitsSold, netIncome,
+                                    isbn, reportDate, unitsSold, 0, unitsSold, netIncome,
                                     vendor.Currency, format, ed.Type, "");
                         ReportImporter.AddSalesRecord(recs, newRecord);
                     }
@@ -215,16 +215,16 @@ namespace TrackerBox
         private bool ImportBountyV1(IDataTable dt)
         {
             dt.setRow(1);
-            DateTime dt1 = DateTime.MinValue;
+            DateTime reportDate = DateTime.MinValue;
             // The month cell may carry a trailing "($...)" amount; only the text before "($" is
             // parsed as the month.
             if (dt.GetString(4).Contains("($"))
             {
-                string str = dt.GetString(4).Substring(0, dt.GetString(4).IndexOf("($"));
-                dt1 = GetDate(str, "MMM yyyy");
+                string monthText = dt.GetString(4).Substring(0, dt.GetString(4).IndexOf("($"));
+                reportDate = GetDate(monthText, "MMM yyyy");
             }
             else
-                dt1 = dt.GetDate(4, "MMM yyyy", null);
+                reportDate = dt.GetDate(4, "MMM yyyy", null);
 
             dt.setRow(3);
             // load all records into a list
@@ -233,14 +233,14 @@ namespace TrackerBox
             int i = 1;
             // numRows drops the four header rows so progress reflects data rows only.
             int numRows = dt.rows - 4;
-            string format = "ACX";
+            string vendorName = "ACX";
             while (dt.nextRow())
             {
                 Program.MainForm.UpdateProgress(++i, numRows, 1);
                 string asin = dt.GetString(0);
                 if (asin.Length == 0)
                     continue;
-                string eAsin = "";
+                string isbn = "";
 
                 string title = dt.GetString(1);
                 string author = dt.GetString(2);
@@ -248,7 +248,7 @@ namespace TrackerBox
 
                 // Bounty vendors are named "ACX: " plus payee, the same naming the royalty import
                 // uses with its vendor cell.
-                Vendor vendor = Program.CurPublisher.GetVendor(format + ": " + payeeName, "USD", -1);
+                Vendor vendor = Program.CurPublisher.GetVendor(vendorName + ": " + payeeName, "USD", Vendor.VENDOR_TYPE_ANY);
 
                 // check the author
                 Author auth = null;
@@ -256,29 +256,29 @@ namespace TrackerBox
                     auth = Program.CurPublisher.AddAuthor(author);
 
                 // check the title
-                Title t = Program.CurPublisher.GetTitle(title, asin, eAsin);
+                Title t = Program.CurPublisher.GetTitle(title, asin, isbn);
 
                 if (t == null)
                 {
                     t = ReportImporter.ReconcileTitle(vendor,
-                              title, asin, eAsin, auth,
+                              title, asin, isbn, auth,
                               Program.CurPublisher.GetEditionTypeId(Publisher.EDITION_AUDIOBOOK));
 
                     if (t == null)
                         continue;
                 }
 
-                int eliginleALs = dt.GetInt(5, null);
+                int eligibleALs = dt.GetInt(5, null);
                 decimal bountyDue = dt.GetDecimal(6, null);
 
                 if (t != null)
                 {
-                    Edition ed = Program.CurPublisher.GetEdition(asin, eAsin, t.ID);
+                    Edition ed = Program.CurPublisher.GetEdition(asin, isbn, t.ID);
 
                     // Eligible ALs fill both the sold and net unit counts, with the bounty due as
                     // income and "Bounty" as the record label.
                     SalesRecord newRecord = new SalesRecord(t.ID, vendor.ID, asin,
-                                eAsin, dt1, eliginleALs, 0, eliginleALs, bountyDue,
+                                isbn, reportDate, eligibleALs, 0, eligibleALs, bountyDue,
                                 vendor.Currency, "", ed.Type, "Bounty");
                     ReportImporter.AddSalesRecord(recs, newRecord);
                 }
