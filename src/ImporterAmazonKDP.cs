@@ -101,15 +101,15 @@ namespace TrackerBox
         //***************************************************************
         private DateTime GetDateTime(IDataTable dt)
         {
-            System.Globalization.CultureInfo cu = null;
+            System.Globalization.CultureInfo culture = null;
             dt.setRow(1);
             // A Spanish header on row 1 switches date parsing to the "es" culture so the month
             // name in row 0 is read correctly.
             if (dt.CellContains("Título", 0))
-                cu = new System.Globalization.CultureInfo("es");
+                culture = new System.Globalization.CultureInfo("es");
 
             dt.setRow(0);
-            return dt.GetDate(1, "MMM-yyyy", cu);
+            return dt.GetDate(1, "MMM-yyyy", culture);
         }
 
         //***************************************************************
@@ -138,38 +138,38 @@ namespace TrackerBox
             while (dt.nextRow())
             {
                 Program.MainForm.UpdateProgress(++i, numRows, 1);
-                string asin = dt.GetString(0);
+                string title = dt.GetString(0);
                 // The first row with an empty first cell ends the data; rows after it are not
                 // read.
-                if (asin.Length == 0)
+                if (title.Length == 0)
                     break;
 
-                string title = dt.GetString(1);
+                string author = dt.GetString(1);
 
                 Author auth = null;
-                if (title.Length > 0)
-                    auth = Program.CurPublisher.AddAuthor(title);
+                if (author.Length > 0)
+                    auth = Program.CurPublisher.AddAuthor(author);
 
-                string eAsin = dt.GetString(2);
+                string asin = dt.GetString(2);
                 string isbn = dt.GetString(2 + adjustCols);
-                string marketplace = dt.GetString(11 + adjustCols);
-                // Rows whose marketplace is "N/A" are skipped.
-                if (marketplace == "N/A")
+                string paymentCurrency = dt.GetString(11 + adjustCols);
+                // Rows whose payment currency is "N/A" are skipped.
+                if (paymentCurrency == "N/A")
                     continue;
 
-                string paymentCurrency = dt.GetString(3  + adjustCols);
+                string marketplace = dt.GetString(3  + adjustCols);
 
-                Vendor vendor = Program.CurPublisher.GetVendor(paymentCurrency, marketplace, -1);
+                Vendor vendor = Program.CurPublisher.GetVendor(marketplace, paymentCurrency, Vendor.VENDOR_TYPE_ANY);
 
                 // check the title
-                Title t = Program.CurPublisher.GetTitle(asin, eAsin, isbn);
+                Title t = Program.CurPublisher.GetTitle(title, asin, isbn);
                 if (t == null)
                 {
-                    t = ReportImporter.ReconcileTitle(vendor, asin, eAsin, isbn, auth, Program.CurPublisher.GetEditionTypeId(Publisher.EDITION_POD));
+                    t = ReportImporter.ReconcileTitle(vendor, title, asin, isbn, auth, Program.CurPublisher.GetEditionTypeId(Publisher.EDITION_POD));
                     if (t == null)
                         continue;
                 }
-                string interestVariation = dt.GetString(6 + adjustCols);
+                string royaltyType = dt.GetString(6 + adjustCols);
                 string transType = dt.GetString(7 + adjustCols);
                 if (transType.Contains("KENP"))
                     transType = "KENP";
@@ -177,7 +177,7 @@ namespace TrackerBox
                 // Standard transactions get their variation appended, keeping each variation as a
                 // separate transaction type.
                 if (transType == "Standard")
-                    transType = transType + interestVariation;
+                    transType = transType + royaltyType;
 
                 int unitsSold = dt.GetInt(4 + adjustCols, null);
                 int unitsRefunded = dt.GetInt(5 + adjustCols, null);
@@ -188,10 +188,10 @@ namespace TrackerBox
 
                 if (t != null)
                 {
-                    Edition ed = Program.CurPublisher.GetEdition(eAsin, isbn, t.ID);
+                    Edition ed = Program.CurPublisher.GetEdition(asin, isbn, t.ID);
                     if (ed != null)
                     {
-                        SalesRecord newRecord = new SalesRecord(t.ID, vendor.ID, eAsin, isbn,
+                        SalesRecord newRecord = new SalesRecord(t.ID, vendor.ID, asin, isbn,
                             dateTime, unitsSold, unitsRefunded, netUnits, royaltyEarned,
                             vendor.Currency, transType, ed.Type, "");
 
@@ -242,12 +242,12 @@ namespace TrackerBox
             while (dt.nextRow())
             {
                 Program.MainForm.UpdateProgress(++i, numRows, 1);
-                string asin = dt.GetString(0);
-                if (asin.Length == 0)
+                string title = dt.GetString(0);
+                if (title.Length == 0)
                     break;
 
-                string title = dt.GetString(1);
-                string eAsin = dt.GetString(2);
+                string author = dt.GetString(1);
+                string asin = dt.GetString(2);
                 string isbn = "";
                 string marketplace = dt.GetString(3);
                 int pages = dt.GetInt(4, null);
@@ -255,18 +255,18 @@ namespace TrackerBox
                 string paymentCurrency = dt.GetString(6);
 
                 Author auth = null;
-                if (title.Length > 0)
-                    auth = Program.CurPublisher.AddAuthor(title);
+                if (author.Length > 0)
+                    auth = Program.CurPublisher.AddAuthor(author);
 
-                Vendor vendor = Program.CurPublisher.GetVendor(marketplace, paymentCurrency, -1);
+                Vendor vendor = Program.CurPublisher.GetVendor(marketplace, paymentCurrency, Vendor.VENDOR_TYPE_ANY);
 
                 // check the title
-                Title t = Program.CurPublisher.GetTitle(asin, eAsin, isbn);
+                Title t = Program.CurPublisher.GetTitle(title, asin, isbn);
                 if (t == null)
                 {
                     // KENP pages only belong to eBooks, so unmatched titles are reconciled as
                     // edition type 1.
-                    t = ReportImporter.ReconcileTitle(vendor, asin, eAsin, isbn, auth, 1); // assume all KENP are eBooks
+                    t = ReportImporter.ReconcileTitle(vendor, title, asin, isbn, auth, 1); // assume all KENP are eBooks
                     if (t == null)
                         continue;
                 }
@@ -274,12 +274,12 @@ namespace TrackerBox
                 string transType = "KENP";
                 if (t != null)
                 {
-                    Edition ed = Program.CurPublisher.GetEdition(eAsin, isbn, t.ID);
+                    Edition ed = Program.CurPublisher.GetEdition(asin, isbn, t.ID);
                     if (ed != null)
                     {
                         // Pages read are stored in the net units field with sold and refunded
                         // counts left at zero.
-                        SalesRecord newRecord = new SalesRecord(t.ID, vendor.ID, eAsin, isbn,
+                        SalesRecord newRecord = new SalesRecord(t.ID, vendor.ID, asin, isbn,
                             dateTime, 0, 0, pages, royaltyEarned,
                             vendor.Currency, transType, ed.Type, "");
 
@@ -311,39 +311,39 @@ namespace TrackerBox
             while (dt.nextRow())
             {
                 Program.MainForm.UpdateProgress(++i, numRows, 1);
-                string asin = dt.GetString(0);
-                string title = dt.GetString(1);
-                if (asin.Length == 0)
+                string title = dt.GetString(0);
+                string author = dt.GetString(1);
+                if (title.Length == 0)
                     break;
 
                 Author auth = null;
-                if (title.Length > 0)
-                    auth = Program.CurPublisher.AddAuthor(title);
+                if (author.Length > 0)
+                    auth = Program.CurPublisher.AddAuthor(author);
 
-                string eAsin = dt.GetString(2);
-                string marketplace = dt.GetString(9);
-                if (marketplace == "N/A")
+                string asin = dt.GetString(2);
+                string paymentCurrency = dt.GetString(9);
+                if (paymentCurrency == "N/A")
                     continue;
-                string paymentCurrency = dt.GetString(3);
+                string marketplace = dt.GetString(3);
 
-                Vendor vendor = Program.CurPublisher.GetVendor(paymentCurrency, marketplace, -1);
+                Vendor vendor = Program.CurPublisher.GetVendor(marketplace, paymentCurrency, Vendor.VENDOR_TYPE_ANY);
 
                 // check the title
-                Title t = Program.CurPublisher.GetTitle(asin, eAsin, "");
+                Title t = Program.CurPublisher.GetTitle(title, asin, "");
                 if (t == null)
                 {
-                    t = ReportImporter.ReconcileTitle(vendor, asin, eAsin, "", auth, 1);
+                    t = ReportImporter.ReconcileTitle(vendor, title, asin, "", auth, 1);
                     if (t == null)
                         continue;
                 }
 
-                string interestVariation = dt.GetString(7);
+                string royaltyType = dt.GetString(7);
                 string transType = dt.GetString(8);
                 if (transType.Contains("KENP"))
                     transType = "KENP";
 
                 if (transType == "Standard")
-                    transType = transType + interestVariation;
+                    transType = transType + royaltyType;
 
                 int unitsSold = dt.GetInt(4, null);
                 int unitsRefunded = dt.GetInt(5, null);
@@ -352,10 +352,10 @@ namespace TrackerBox
 
                 if (t != null)
                 {
-                    Edition ed = Program.CurPublisher.GetEdition(eAsin, "", t.ID);
+                    Edition ed = Program.CurPublisher.GetEdition(asin, "", t.ID);
                     if (ed != null)
                     {
-                        SalesRecord newRecord = new SalesRecord(t.ID, vendor.ID, eAsin, "",
+                        SalesRecord newRecord = new SalesRecord(t.ID, vendor.ID, asin, "",
                             dateTime, unitsSold, unitsRefunded, netUnits, royaltyEarned,
                             vendor.Currency, transType, ed.Type, "");
 
