@@ -95,18 +95,18 @@ namespace TrackerBox
 
                 DateTime dateTime = dt.GetDate((int)cm.DateCol, dateFormat, null);
 
-                int ebook = 0;
+                int editionType = 0;
                 // eBook rows are identified by the digital ISBN in column 4; every other format by
                 // the physical ISBN-13 in column 3.
                 if (dt.GetString((int)cm.FormatCol) == "Kindle eBook")
                 {
                     cm.ISBNCol = 4;
-                    ebook = 1;
+                    editionType = 1;
                 }
                 else
                     cm.ISBNCol = 3;
 
-                Vendor vendor = Program.CurPublisher.GetVendor(vendorName, paymentCurrency, -1);
+                Vendor vendor = Program.CurPublisher.GetVendor(vendorName, paymentCurrency, Vendor.VENDOR_TYPE_ANY);
 
                 string title = dt.GetString((int)cm.TitleCol);
                 string author = dt.GetString((int)cm.AuthorCol);
@@ -121,7 +121,7 @@ namespace TrackerBox
                 Title t = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (t == null)
                 {
-                    t = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, auth, ebook);
+                    t = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, auth, editionType);
                     if (t == null)
                         continue;
                 }
@@ -149,11 +149,11 @@ namespace TrackerBox
                         throw;
                 }
 
-                string interestVariation = dt.GetString(14);
-                if (interestVariation == "0.00")
-                    interestVariation = "0";
+                string royaltyRate = dt.GetString(14);
+                if (royaltyRate == "0.00")
+                    royaltyRate = "0";
                 else
-                    interestVariation = dt.GetString(18);
+                    royaltyRate = dt.GetString(18);
 
                 string transType = "Sale";
                 // The transaction type column is read only when the sheet has 22 columns;
@@ -172,7 +172,7 @@ namespace TrackerBox
                     Edition ed = Program.CurPublisher.GetEdition(vbid, isbn, t.ID);
                     SalesRecord newRecord = new SalesRecord(t.ID, vendor.ID, vbid, isbn,
                         dateTime, unitsSold, unitsRefunded, netUnits, royaltyEarned,
-                        paymentCurrency, interestVariation, ed.Type, transType);
+                        paymentCurrency, royaltyRate, ed.Type, transType);
                     ReportImporter.AddSalesRecord(recs, newRecord);
                 }
             }
