@@ -84,18 +84,18 @@ namespace TrackerBox
                 {
                     Program.MainForm.UpdateProgress(++curRow, maxRows, 1);
                     reader.setRow(i);
-                    DateTime beginDate = reader.GetDate(16, "MM-dd-yyyy");
-                    DateTime endDate = reader.GetDate(15, "MM-dd-yyyy");
+                    DateTime endDate = reader.GetDate(16, "MM-dd-yyyy");
+                    DateTime beginDate = reader.GetDate(15, "MM-dd-yyyy");
 
                     if (!hasReportType)
                     {
                         hasReportType = true;
-                        if (!AppleTypeChecker(AppleReportType.WEEKLY_SALES, endDate, beginDate))
+                        if (!AppleTypeChecker(AppleReportType.WEEKLY_SALES, beginDate, endDate))
                             return true;
                     }
 
-                    String publisher = reader.GetString(4);
-                    Vendor vend = Program.CurPublisher.GetVendor("Apple", publisher);
+                    String currency = reader.GetString(4);
+                    Vendor vend = Program.CurPublisher.GetVendor("Apple", currency);
 
                     // get columns
                     String title = reader.GetString(0);
@@ -116,18 +116,18 @@ namespace TrackerBox
                         units = 0;
                     }
 
-                    String format = reader.GetString(12);
+                    String vbid = reader.GetString(12);
 
-                    String ident = reader.GetString(11);
+                    String isbn = reader.GetString(11);
 
-                    ident = Utils.FormatISBN(ident);
+                    isbn = Utils.FormatISBN(isbn);
 
-                    Title titleObj = Program.CurPublisher.GetTitle(title, format, ident);
+                    Title titleObj = Program.CurPublisher.GetTitle(title, vbid, isbn);
                     // Unmatched titles go through reconciliation; when that yields nothing the row
                     // is dropped rather than stored without a title.
                     if (titleObj == null)
                     {
-                        titleObj = ReportImporter.ReconcileTitle(vend, title, format, ident, author);
+                        titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, isbn, author);
                         if (titleObj == null)
                             continue;
                     }
@@ -136,8 +136,8 @@ namespace TrackerBox
                     {
                         if (titleObj != null)
                         {
-                            Edition edition = Program.CurPublisher.GetEdition(format, ident, titleObj.ID);
-                            SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, format, ident, beginDate, units, returnUnits, salesUnits, net, publisher, "", edition.Type, "");
+                            Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, titleObj.ID);
+                            SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, isbn, endDate, units, returnUnits, salesUnits, net, currency, "", edition.Type, "");
                             ReportImporter.AddSalesRecord(sales, r);
                         }
                     }
@@ -168,18 +168,18 @@ namespace TrackerBox
                 {
                     Program.MainForm.UpdateProgress(++curRow, maxRows, 1);
                     reader.setRow(i);
-                    DateTime beginDate = reader.GetDate(16, "MM-dd-yyyy");
-                    DateTime endDate = reader.GetDate(15, "MM-dd-yyyy");
+                    DateTime endDate = reader.GetDate(16, "MM-dd-yyyy");
+                    DateTime beginDate = reader.GetDate(15, "MM-dd-yyyy");
 
                     if (!hasReportType)
                     {
                         hasReportType = true;
-                        if (!AppleTypeChecker(AppleReportType.WEEKLY_SALES, endDate, beginDate))
+                        if (!AppleTypeChecker(AppleReportType.WEEKLY_SALES, beginDate, endDate))
                             return true;
                     }
 
-                    String publisher = reader.GetString(4);
-                    Vendor vend = Program.CurPublisher.GetVendor("Apple", publisher);
+                    String currency = reader.GetString(4);
+                    Vendor vend = Program.CurPublisher.GetVendor("Apple", currency);
 
                     // get columns
                     String title = reader.GetString(0);
@@ -196,16 +196,16 @@ namespace TrackerBox
                         units = 0;
                     }
 
-                    String format = reader.GetString(12);
+                    String vbid = reader.GetString(12);
 
-                    String ident = reader.GetString(11);
+                    String isbn = reader.GetString(11);
 
-                    ident = Utils.FormatISBN(ident);
+                    isbn = Utils.FormatISBN(isbn);
 
-                    Title titleObj = Program.CurPublisher.GetTitle(title, format, ident);
+                    Title titleObj = Program.CurPublisher.GetTitle(title, vbid, isbn);
                     if (titleObj == null)
                     {
-                        titleObj = ReportImporter.ReconcileTitle(vend, title, format, ident, author);
+                        titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, isbn, author);
                         if (titleObj == null)
                             continue;
                     }
@@ -214,8 +214,8 @@ namespace TrackerBox
                     {
                         if (titleObj != null)
                         {
-                            Edition edition = Program.CurPublisher.GetEdition(format, ident, titleObj.ID);
-                            SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, format, ident, beginDate, units, returnUnits, salesUnits, net, publisher, "", edition.Type, "");
+                            Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, titleObj.ID);
+                            SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, isbn, endDate, units, returnUnits, salesUnits, net, currency, "", edition.Type, "");
                             ReportImporter.AddSalesRecord(sales, r);
                         }
                     }
@@ -259,19 +259,19 @@ namespace TrackerBox
                 if (dt.GetString(0) == "Total_Rows")
                     break;
 
-                DateTime beginDate = dt.GetDate(1, "MM/dd/yyyy");
-                DateTime endDate = dt.GetDate(0, "MM/dd/yyyy");
+                DateTime endDate = dt.GetDate(1, "MM/dd/yyyy");
+                DateTime beginDate = dt.GetDate(0, "MM/dd/yyyy");
 
                 if (!hasType)
                 {
                     hasType = true;
-                    if (!AppleTypeChecker(AppleReportType.MONTHLY_EARNINGS, endDate, beginDate))
+                    if (!AppleTypeChecker(AppleReportType.MONTHLY_EARNINGS, beginDate, endDate))
                         return true;
                 }
 
                 // The stored record date is derived from the range through MakeDateFromRange, not
-                // taken from the begin column as it is.
-                beginDate = MakeDateFromRange(endDate, beginDate);
+                // taken from the end column as it is.
+                endDate = MakeDateFromRange(beginDate, endDate);
 
                 Vendor vend = Program.CurPublisher.GetVendor("Apple", dt.GetString((int)map.CurrencyCol));
 
@@ -294,25 +294,25 @@ namespace TrackerBox
                 decimal net = dt.GetDecimal((int)map.NetIncCol);
 
                 String vbid = dt.GetString((int)map.VBIDCol);
-                String ident = Utils.FormatISBN(dt.GetString((int)map.ISBNCol));
+                String isbn = Utils.FormatISBN(dt.GetString((int)map.ISBNCol));
 
                 // Rows that have no quantity at all are skipped before the title lookup, so zero
                 // rows never trigger a reconcile prompt.
                 if (units == 0 && returnUnits == 0 && soldUnits == 0)
                     continue;
 
-                Title titleObj = Program.CurPublisher.GetTitle(title, vbid, ident);
+                Title titleObj = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (titleObj == null)
                 {
-                    titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, ident, author);
+                    titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, isbn, author);
                     if (titleObj == null)
                         continue;
                 }
 
                 if (titleObj != null)
                 {
-                    Edition edition = Program.CurPublisher.GetEdition(vbid, ident, titleObj.ID);
-                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, ident, beginDate, units, returnUnits, soldUnits, net, dt.GetString((int)map.CurrencyCol), "", edition.Type, "");
+                    Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, titleObj.ID);
+                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, isbn, endDate, units, returnUnits, soldUnits, net, dt.GetString((int)map.CurrencyCol), "", edition.Type, "");
                     ReportImporter.AddSalesRecord(sales, r);
                 }
 
@@ -324,8 +324,8 @@ namespace TrackerBox
         }
 
         /// <summary>
-        /// Both callers pass the end column first, so beginDate here receives the report's end date
-        /// and endDate its begin date, and days comes out negative unless the columns are the other
+        /// All callers pass the begin column first, so beginDate here receives the report's begin date
+        /// and endDate its end date, and days comes out negative only if the columns are the other
         /// way round. Returns false after showing a message when the period or type is rejected;
         /// callers then return true so the file counts as recognised but nothing is written.
         /// </summary>
