@@ -59,7 +59,7 @@ namespace TrackerBox
                 return true;
 
             List<SalesRecord> sales = new List<SalesRecord>();
-            String publisher = "Barnes & Noble";
+            String vendorName = "Barnes & Noble";
 
             dt.setRow(0);
 
@@ -73,10 +73,10 @@ namespace TrackerBox
                 if (dt.GetString(0) == "")
                     continue;
 
-                String key = dt.GetString(24);
+                String currency = dt.GetString(24);
 
 
-                Vendor vend = Program.CurPublisher.GetVendor(publisher, key);
+                Vendor vend = Program.CurPublisher.GetVendor(vendorName, currency);
 
                 // get columns
                 String title = dt.GetString(2);
@@ -88,13 +88,13 @@ namespace TrackerBox
                 if (title == "")
                     continue;
 
-                String format = "";
-                String ident = Utils.FormatISBN(dt.GetString(1));
+                String vbid = "";
+                String isbn = Utils.FormatISBN(dt.GetString(1));
 
-                Title titleObj = Program.CurPublisher.GetTitle(title, format, ident);
+                Title titleObj = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (titleObj == null)
                 {
-                    titleObj = ReportImporter.ReconcileTitle(vend, title, format, ident, author);
+                    titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, isbn, author);
                     if (titleObj == null)
                         continue;
                 }
@@ -111,8 +111,8 @@ namespace TrackerBox
 
                 if (titleObj != null)
                 {
-                    Edition edition = Program.CurPublisher.GetEdition(format, ident, titleObj.ID);
-                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, format, ident, beginDate, units, returnUnits, salesUnits, net, vend.Currency, "", edition.Type, "");
+                    Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, titleObj.ID);
+                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, isbn, beginDate, units, returnUnits, salesUnits, net, vend.Currency, "", edition.Type, "");
                     ReportImporter.AddSalesRecord(sales, r);
                 }
             }
