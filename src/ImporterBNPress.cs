@@ -156,14 +156,14 @@ namespace TrackerBox
                 if (date == DateTime.MinValue)
                     return false;
                 String vbid = dt.GetString((int)map.VBIDCol);
-                String ident = Utils.FormatISBN(dt.GetString((int)map.ISBNCol));
+                String isbn = Utils.FormatISBN(dt.GetString((int)map.ISBNCol));
                 String title = dt.GetString((int)map.TitleCol);
                 // Country is always "US" here, and the vendor is keyed by the parsed payment
                 // currency.
                 String country = "US";
-                String pubName = "Barnes & Noble Press";
-                String con = dt.GetString((int)map.CurrencyCol);
-                Vendor vend = Program.CurPublisher.GetVendor(pubName, ReportImporter.CurrencyFromString(con)); 
+                String vendorName = "Barnes & Noble Press";
+                String currency = dt.GetString((int)map.CurrencyCol);
+                Vendor vend = Program.CurPublisher.GetVendor(vendorName, ReportImporter.CurrencyFromString(currency)); 
                 int units = dt.GetInt((int)map.SoldCol);
                 int returnUnits = dt.GetInt((int)map.ReturnedCol);
                 // The net unit count is read directly from the report rather than computed from
@@ -176,18 +176,18 @@ namespace TrackerBox
                 if (authorName != null && authorName.Length > 0)
                     author = Program.CurPublisher.AddAuthor(authorName);
 
-                Title titleObj = Program.CurPublisher.GetTitle(title, vbid, ident);
+                Title titleObj = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (titleObj == null)
                 {
-                    titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, ident, author);
+                    titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, isbn, author);
                     if (titleObj == null)
                         continue;
                 }
 
                 if (titleObj != null)
                 {
-                    Edition edition = Program.CurPublisher.GetEdition(vbid, ident, titleObj.ID);
-                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, ident, date, units, returnUnits, netUnits, net, vend.Currency, country, edition.Type, "");
+                    Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, titleObj.ID);
+                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, isbn, date, units, returnUnits, netUnits, net, vend.Currency, country, edition.Type, "");
                     ReportImporter.AddSalesRecord(sales, r);
                 }
             }
@@ -237,12 +237,12 @@ namespace TrackerBox
                 if (date == DateTime.MinValue)
                     return false;
                 String vbid = dt.GetString((int)map.VBIDCol);
-                String ident = Utils.FormatISBN(dt.GetString((int)map.ISBNCol));
+                String isbn = Utils.FormatISBN(dt.GetString((int)map.ISBNCol));
                 String title = dt.GetString((int)map.TitleCol);
                 String country = "US";
-                String pubName = "Barnes & Noble Press";
-                String con = dt.GetString((int)map.CurrencyCol);
-                Vendor vend = Program.CurPublisher.GetVendor(pubName, ReportImporter.CurrencyFromString(con)); 
+                String vendorName = "Barnes & Noble Press";
+                String currency = dt.GetString((int)map.CurrencyCol);
+                Vendor vend = Program.CurPublisher.GetVendor(vendorName, ReportImporter.CurrencyFromString(currency)); 
                 int units = dt.GetInt((int)map.SoldCol);
                 int returnUnits = dt.GetInt((int)map.ReturnedCol);
                 int netUnits = dt.GetInt((int)map.NetCol);
@@ -262,18 +262,18 @@ namespace TrackerBox
                     editionType = Program.CurPublisher.GetEditionTypeId(Publisher.EDITION_POD);
                 }
 
-                Title titleObj = Program.CurPublisher.GetTitle(title, vbid, ident);
+                Title titleObj = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (titleObj == null)
                 {
-                    titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, ident, author, editionType);
+                    titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, isbn, author, editionType);
                     if (titleObj == null)
                         continue;
                 }
 
                 if (titleObj != null)
                 {
-                    Edition edition = Program.CurPublisher.GetEdition(vbid, ident, titleObj.ID);
-                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, ident, date, units, returnUnits, netUnits, net, vend.Currency, country, edition.Type, "");
+                    Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, titleObj.ID);
+                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, isbn, date, units, returnUnits, netUnits, net, vend.Currency, country, edition.Type, "");
                     ReportImporter.AddSalesRecord(sales, r);
                 }
             }
@@ -323,12 +323,12 @@ namespace TrackerBox
                 if (date == DateTime.MinValue)
                     return false;
                 String vbid = dt.GetString((int)map.VBIDCol);
-                String ident = Utils.FormatISBN(dt.GetString((int)map.ISBNCol));
+                String isbn = Utils.FormatISBN(dt.GetString((int)map.ISBNCol));
                 String title = dt.GetString((int)map.TitleCol);
                 String country = "US";
-                String pubName = "Barnes & Noble Press";
-                String con = dt.GetString((int)map.CurrencyCol);
-                Vendor vend = Program.CurPublisher.GetVendor(pubName, ReportImporter.CurrencyFromString(con)); 
+                String vendorName = "Barnes & Noble Press";
+                String currency = dt.GetString((int)map.CurrencyCol);
+                Vendor vend = Program.CurPublisher.GetVendor(vendorName, ReportImporter.CurrencyFromString(currency)); 
                 int units = dt.GetInt((int)map.SoldCol);
                 int returnUnits = dt.GetInt((int)map.ReturnedCol);
                 int netUnits = dt.GetInt((int)map.NetCol);
@@ -346,18 +346,18 @@ namespace TrackerBox
                     editionType = Program.CurPublisher.GetEditionTypeId(Publisher.EDITION_POD);
                 }
 
-                Title titleObj = Program.CurPublisher.GetTitle(title, vbid, ident);
+                Title titleObj = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (titleObj == null)
                 {
-                    titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, ident, author, editionType);
+                    titleObj = ReportImporter.ReconcileTitle(vend, title, vbid, isbn, author, editionType);
                     if (titleObj == null)
                         continue;
                 }
 
                 if (titleObj != null)
                 {
-                    Edition edition = Program.CurPublisher.GetEdition(vbid, ident, titleObj.ID);
-                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, ident, date, units, returnUnits, netUnits, net, vend.Currency, country, edition.Type, "");
+                    Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, titleObj.ID);
+                    SalesRecord r = new SalesRecord(titleObj.ID, vend.ID, vbid, isbn, date, units, returnUnits, netUnits, net, vend.Currency, country, edition.Type, "");
                     ReportImporter.AddSalesRecord(sales, r);
                 }
             }
