@@ -75,15 +75,15 @@ namespace TrackerBox
                 dt.setRow(i);
                 // Every row uses the same fixed source name. The value in column 10 is passed as
                 // the second argument, so each distinct value gets its own vendor.
-                string e = "BundleRabbit";
-                string v = dt.GetString(10);
-                Vendor vendor = Program.CurPublisher.GetVendor(e, v, -1);
+                string vendorName = "BundleRabbit";
+                string currency = dt.GetString(10);
+                Vendor vendor = Program.CurPublisher.GetVendor(vendorName, currency, Vendor.VENDOR_TYPE_ANY);
                 string title = dt.GetString(6);
-                string retailer = dt.GetString(4);
+                string bundle = dt.GetString(4);
                 // The column 4 value is appended in brackets so the same book sold in different
                 // bundles matches as separate titles. For example, "Book" in "Summer Set" becomes
                 // "Book [Summer Set]".
-                title = title + " [" + retailer + "]";
+                title = title + " [" + bundle + "]";
                 string author = dt.GetString(2);
 
                 Author vendorAuthor = null;
@@ -95,20 +95,19 @@ namespace TrackerBox
                 // Column 3 and column 5 are joined with a dot to make the identifier, for example
                 // "12.345". The same book in another bundle or project therefore gets a different
                 // key.
-                string eisbn = dt.GetString(3) + '.' + dt.GetString(5);
+                string vbid = dt.GetString(3) + '.' + dt.GetString(5);
 
                 string isbn = "";
                 // An exact match is tried first. Only when it fails is the user-facing reconcile
                 // step used. A null result from that step skips the row.
-                Title pTitle = Program.CurPublisher.GetTitle(title, eisbn, isbn);
+                Title pTitle = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (pTitle == null)
                 {
-                    pTitle = ReportImporter.ReconcileTitle(vendor, title, eisbn, isbn, vendorAuthor, 1);
+                    pTitle = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, vendorAuthor, 1);
                     if (pTitle == null) { continue; }
                 }
 
                 // "Date"
-                string dateString = dt.GetString(0);
                 DateTime date = dt.GetDate(0, "MM-dd-yyyy");
 
                 // One unreadable date aborts the whole file before anything is saved, because
@@ -121,21 +120,21 @@ namespace TrackerBox
                 int sold = dt.GetInt(7, null);
                 int returned = dt.GetInt(8, null); ;
                 int net = dt.GetInt(9, null);
-                string shouldBeRoyaltyDollars = dt.GetString(13);// ($)price 
+                string royaltyText = dt.GetString(13);// ($)price 
                 // A leading dollar sign is stripped before parsing. The value is then parsed with
                 // US culture, so "$1,234.50" gives 1234.50, and a blank cell gives 0.
-                if (shouldBeRoyaltyDollars.Length > 0 && shouldBeRoyaltyDollars[0] == '$') { shouldBeRoyaltyDollars = shouldBeRoyaltyDollars.Substring(1); }
+                if (royaltyText.Length > 0 && royaltyText[0] == '$') { royaltyText = royaltyText.Substring(1); }
                 decimal netRoyaltyDollars = 0.0M;
-                if (shouldBeRoyaltyDollars.Length > 0)
+                if (royaltyText.Length > 0)
                 {
-                    netRoyaltyDollars = Convert.ToDecimal(shouldBeRoyaltyDollars, DataContainer.usCulture);
+                    netRoyaltyDollars = Convert.ToDecimal(royaltyText, DataContainer.usCulture);
                 }
-                string currency = dt.GetString(12);
+                string royaltyCurrency = dt.GetString(12);
                 if (pTitle != null)
                 {
-                    Edition edition = Program.CurPublisher.GetEdition(eisbn, isbn, pTitle.ID);
-                    SalesRecord sale = new SalesRecord(pTitle.ID, vendor.ID, eisbn, isbn, date,
-                        sold, returned, net, netRoyaltyDollars, v, currency, edition.Type, "");
+                    Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, pTitle.ID);
+                    SalesRecord sale = new SalesRecord(pTitle.ID, vendor.ID, vbid, isbn, date,
+                        sold, returned, net, netRoyaltyDollars, currency, royaltyCurrency, edition.Type, "");
                     ReportImporter.AddSalesRecord(list, sale);
                 }
             }
@@ -154,7 +153,7 @@ namespace TrackerBox
 
         /// <summary>
         /// Imports the 15-column layout. It is the same as ImportV1 except that every column index
-        /// is shifted by one, the edition type comes from the Type column, and no currency is
+        /// is shifted by one, the edition type comes from the Type column, and no royalty currency is
         /// stored.
         /// </summary>
         private bool ImportV2(IDataTable dt)
@@ -165,12 +164,12 @@ namespace TrackerBox
             for (int i = 1; i < dt.rows; ++i)
             {
                 dt.setRow(i);
-                string e = "BundleRabbit";
-                string v = dt.GetString(12);
-                Vendor vendor = Program.CurPublisher.GetVendor(e, v, -1);
+                string vendorName = "BundleRabbit";
+                string currency = dt.GetString(12);
+                Vendor vendor = Program.CurPublisher.GetVendor(vendorName, currency, Vendor.VENDOR_TYPE_ANY);
                 string title = dt.GetString(7);
-                string retailer = dt.GetString(5);
-                title = title + " [" + retailer + "]";
+                string bundle = dt.GetString(5);
+                title = title + " [" + bundle + "]";
                 string author = dt.GetString(3);
 
                 Author vendorAuthor = null;
@@ -179,7 +178,7 @@ namespace TrackerBox
                     vendorAuthor = Program.CurPublisher.AddAuthor(author);
                 }
 
-                string eisbn = dt.GetString(4) + '.' + dt.GetString(6);
+                string vbid = dt.GetString(4) + '.' + dt.GetString(6);
                 string isbn = "";
                 string type = dt.GetString(8);
 
@@ -192,17 +191,16 @@ namespace TrackerBox
                     editionType = Program.CurPublisher.GetEditionTypeId(Publisher.EDITION_TRADE_PAPER);
                 }
 
-                Title pTitle = Program.CurPublisher.GetTitle(title, eisbn, isbn);
+                Title pTitle = Program.CurPublisher.GetTitle(title, vbid, isbn);
                 if (pTitle == null)
                 {
                     // Unlike ImportV1, the edition type worked out above is passed along, so a
                     // newly reconciled title is created as print or ebook to match.
-                    pTitle = ReportImporter.ReconcileTitle(vendor, title, eisbn, isbn, vendorAuthor, editionType);
+                    pTitle = ReportImporter.ReconcileTitle(vendor, title, vbid, isbn, vendorAuthor, editionType);
                     if (pTitle == null) { continue; }
                 }
 
                 // "Date"
-                string dateString = dt.GetString(0);
                 DateTime date = dt.GetDate(0, "MM-dd-yyyy");
 
                 // As in ImportV1, one bad date rejects the whole file before any record is saved.
@@ -214,24 +212,24 @@ namespace TrackerBox
                 int sold = dt.GetInt(9, null);
                 int returned = dt.GetInt(10, null); 
                 int net = dt.GetInt(11, null);
-                string shouldBeRoyaltyDollars = dt.GetString(14);// ($)price 
-                if (shouldBeRoyaltyDollars.Length > 0 && shouldBeRoyaltyDollars[0] == '$')
+                string royaltyText = dt.GetString(14);// ($)price 
+                if (royaltyText.Length > 0 && royaltyText[0] == '$')
                 {
-                    shouldBeRoyaltyDollars = shouldBeRoyaltyDollars.Substring(1);
+                    royaltyText = royaltyText.Substring(1);
                 }
 
                 decimal netRoyaltyDollars = 0.0M;
 
-                if (shouldBeRoyaltyDollars.Length > 0)
+                if (royaltyText.Length > 0)
                 {
-                    netRoyaltyDollars = Convert.ToDecimal(shouldBeRoyaltyDollars, DataContainer.usCulture);
+                    netRoyaltyDollars = Convert.ToDecimal(royaltyText, DataContainer.usCulture);
                 }
 
                 if (pTitle != null)
                 {
-                    Edition edition = Program.CurPublisher.GetEdition(eisbn, isbn, pTitle.ID);
-                    SalesRecord sale = new SalesRecord(pTitle.ID, vendor.ID, eisbn, isbn, date,
-                        sold, returned, net, netRoyaltyDollars, v, "", edition.Type, "");
+                    Edition edition = Program.CurPublisher.GetEdition(vbid, isbn, pTitle.ID);
+                    SalesRecord sale = new SalesRecord(pTitle.ID, vendor.ID, vbid, isbn, date,
+                        sold, returned, net, netRoyaltyDollars, currency, "", edition.Type, "");
                     ReportImporter.AddSalesRecord(list, sale);
                 }
             }
