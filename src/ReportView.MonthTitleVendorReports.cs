@@ -206,13 +206,13 @@ namespace TrackerBox
                 // has exactly one point per month. For example, over three months with data only
                 // in the second, the series gets a zero in month one, the real value in month two,
                 // and a zero in month three.
-                foreach (System.Windows.Forms.DataVisualization.Charting.Series ii in series.Values)
+                foreach (System.Windows.Forms.DataVisualization.Charting.Series lineSeries in series.Values)
                 {
-                    if (ii.Points.Count == xCount)
+                    if (lineSeries.Points.Count == xCount)
                     {
-                        int result = ii.Points.AddXY(iMonth, 0);
-                        ii.Points[result].AxisLabel = iMonth.ToString("MMM-yyyy");
-                        ii.Points[result].ToolTip = ii.Name + " [0]";
+                        int result = lineSeries.Points.AddXY(iMonth, 0);
+                        lineSeries.Points[result].AxisLabel = iMonth.ToString("MMM-yyyy");
+                        lineSeries.Points[result].ToolTip = lineSeries.Name + " [0]";
                     }
                 }
                 xCount++;
@@ -227,9 +227,9 @@ namespace TrackerBox
                 // check to make sure it's non-zero series
                 foreach (System.Windows.Forms.DataVisualization.Charting.DataPoint point in set.Points)
                 {
-                    foreach (double point2 in point.YValues)
+                    foreach (double yValue in point.YValues)
                     {
-                        if (point2 > 0)
+                        if (yValue > 0)
                         {
                             AddSeries = true;
                             break;
@@ -458,22 +458,22 @@ namespace TrackerBox
                 // A series is padded with a zero when its point count equals the number of months
                 // already processed, meaning it had no row this month. This keeps each series at
                 // one point per month across the whole range.
-                foreach (System.Windows.Forms.DataVisualization.Charting.Series ii in from ser in series.Values.Cast<System.Windows.Forms.DataVisualization.Charting.Series>() where ser.Points.Count == xCount select ser)
+                foreach (System.Windows.Forms.DataVisualization.Charting.Series lineSeries in from ser in series.Values.Cast<System.Windows.Forms.DataVisualization.Charting.Series>() where ser.Points.Count == xCount select ser)
                 {
-                    int result = ii.Points.AddXY(iMonth, decimal.Zero);
-                    ii.Points[result].AxisLabel = iMonth.ToString("MMM-yyyy");
-                    ii.Points[result].ToolTip = ii.Name + "(0.00)";
+                    int result = lineSeries.Points.AddXY(iMonth, decimal.Zero);
+                    lineSeries.Points[result].AxisLabel = iMonth.ToString("MMM-yyyy");
+                    lineSeries.Points[result].ToolTip = lineSeries.Name + "(0.00)";
                 }
                 xCount++;
             }
             mChartSeries = new List<System.Windows.Forms.DataVisualization.Charting.Series>();
             // Series are ordered by their key, title followed by vendor and currency, sorted with
             // the default string comparison. This order decides which series fall on which page.
-            List<string> vendors = series.Keys.Cast<string>().ToList();
-            vendors.Sort();
-            foreach (string title in vendors)
+            List<string> seriesKeys = series.Keys.Cast<string>().ToList();
+            seriesKeys.Sort();
+            foreach (string seriesKey in seriesKeys)
             {
-                mChartSeries.Add(series[title] as System.Windows.Forms.DataVisualization.Charting.Series);
+                mChartSeries.Add(series[seriesKey] as System.Windows.Forms.DataVisualization.Charting.Series);
             }
             mCurPage = 0;
             btnNextPage.Enabled = true;
