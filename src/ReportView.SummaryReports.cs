@@ -132,7 +132,7 @@ namespace TrackerBox
             // Define the chart area
             SetChartAreaSettings(chartArea);
 
-            var authorStacks = new Hashtable();
+            var seriesByKey = new Hashtable();
             // These start at the opposite extremes so the first row always replaces both. With no
             // rows, firstMonth stays after lastMonth, the month loop never runs, and every series
             // list comes out empty.
@@ -158,10 +158,10 @@ namespace TrackerBox
                 string authorName = (string)dataRecord.Cells["Author"].Value;
                 string currency = (string)dataRecord.Cells["Currency"].Value;
 
-                if (!authorStacks.ContainsKey(authorName + "-" + currency))
+                if (!seriesByKey.ContainsKey(authorName + "-" + currency))
                 {
                     var series = new Series(authorName + "(" + currency + ")") { ChartType = SeriesChartType.Line, BackGradientStyle = GradientStyle.VerticalCenter };
-                    authorStacks.Add(authorName + "-" + currency, series);
+                    seriesByKey.Add(authorName + "-" + currency, series);
                 }
             }
 
@@ -176,23 +176,23 @@ namespace TrackerBox
 
             // The hashtable has no fixed order, so the keys are sorted to make the zero-fill pass
             // and the paging list deterministic.
-            List<string> sortedAuthorStacks = authorStacks.Keys.Cast<string>().ToList();
-            sortedAuthorStacks.Sort();
+            List<string> sortedSeriesKeys = seriesByKey.Keys.Cast<string>().ToList();
+            sortedSeriesKeys.Sort();
 
             // Fill all month gaps with 0-value entries
-            DateTime iterator = firstMonth;
+            DateTime currentMonth = firstMonth;
             int xPos = 0;
-            while (iterator <= lastMonth)
+            while (currentMonth <= lastMonth)
             {
                 // Rows are matched to the month by exact DateTime equality. Each month's real
                 // values are therefore added before the zero-fill pass below checks the point
                 // counts.
-                foreach (var dataRecord in radGridView1.Rows.Where(record => (DateTime)record.Cells["Month"].Value == iterator))
+                foreach (var dataRecord in radGridView1.Rows.Where(record => (DateTime)record.Cells["Month"].Value == currentMonth))
                 {
                     string authorName = (string)dataRecord.Cells["Author"].Value;
                     string currency = (string)dataRecord.Cells["Currency"].Value;
 
-                    var series = authorStacks[authorName + "-" + currency] as Series;
+                    var series = seriesByKey[authorName + "-" + currency] as Series;
                     if (series != null)
                     {
                         int i = series.Points.AddXY(dataRecord.Cells["Month"].Value, (decimal)dataRecord.Cells["Income"].Value);
@@ -201,9 +201,9 @@ namespace TrackerBox
                     }
                 }
 
-                foreach (string key in sortedAuthorStacks)
+                foreach (string key in sortedSeriesKeys)
                 {
-                    var series = authorStacks[key] as Series;
+                    var series = seriesByKey[key] as Series;
                     // A series whose point count still equals the current x position got no row
                     // for this month, so it receives a zero point here. This keeps every series at
                     // one point per month and stops lines from skipping gaps.
@@ -215,21 +215,21 @@ namespace TrackerBox
                         // three characters long.
                         string currency = key.Substring(key.Length - 3);
                         string authorName = key.Substring(0, key.Length - 4);
-                        int i = series.Points.AddXY(iterator, 0.0M);
-                        series.Points[i].AxisLabel = iterator.ToString("MMM-yyyy");
+                        int i = series.Points.AddXY(currentMonth, 0.0M);
+                        series.Points[i].AxisLabel = currentMonth.ToString("MMM-yyyy");
                         series.Points[i].ToolTip = "0.00(" + currency + ") " + authorName;
                     }
                 }
 
                 xPos = xPos + 1;
-                iterator = iterator.AddMonths(1);
+                currentMonth = currentMonth.AddMonths(1);
             }
 
             // Store all the series in the list, so they can be paged
             mChartSeries = new List<Series>();
-            foreach (string key in sortedAuthorStacks)
+            foreach (string key in sortedSeriesKeys)
             {
-                mChartSeries.Add(authorStacks[key] as Series);
+                mChartSeries.Add(seriesByKey[key] as Series);
             }
 
             // Start on the first page
@@ -295,7 +295,7 @@ namespace TrackerBox
             AddWhereClauseParameters(cmd, sql);
 
             // Support for sorting graph
-            var authorsList = new ArrayList();
+            var titlesList = new ArrayList();
             var currenciesList = new ArrayList();
 
             // Disabling grouping on the grid-view
@@ -337,11 +337,11 @@ namespace TrackerBox
                         {
                             currenciesList.Add(currency);
                         }
-                        // This list is named for authors but collects title names, which are the
+                        // This list collects title names, which are the
                         // x-axis categories of this report.
-                        if (authorsList.LastIndexOf(titleName) < 0)
+                        if (titlesList.LastIndexOf(titleName) < 0)
                         {
-                            authorsList.Add(titleName);
+                            titlesList.Add(titleName);
                         }
 
                         // Add data to the grid
@@ -399,17 +399,17 @@ namespace TrackerBox
             {
                 // There is one series per currency and transaction type pair, and titles form the
                 // x axis. Points for the same title therefore line up across series.
-                var href = dataItem.Cells[csCurrency].Value + " - " + dataItem.Cells[csTransactionType].Value;
-                var series = chart1.Series.FindByName(href);
+                var seriesName = dataItem.Cells[csCurrency].Value + " - " + dataItem.Cells[csTransactionType].Value;
+                var series = chart1.Series.FindByName(seriesName);
                 if (series == null)
                 {
-                    series = new Series(href);
+                    series = new Series(seriesName);
                     chart1.Series.Add(series);
                 }
 
                 int i = series.Points.AddXY(dataItem.Cells[csTitle].Value, (decimal)dataItem.Cells[csIncome].Value);
                 series.Points[i].AxisLabel = (string)dataItem.Cells[csTitle].Value;
-                series.Points[i].ToolTip = ((decimal)dataItem.Cells[csIncome].Value).ToString("0,0.00") + " (" + href + ")";
+                series.Points[i].ToolTip = ((decimal)dataItem.Cells[csIncome].Value).ToString("0,0.00") + " (" + seriesName + ")";
             }
 
             // Alignment is attempted but any failure is ignored, so the chart still draws even if
@@ -516,11 +516,11 @@ namespace TrackerBox
             chart1.Series.Clear();
             foreach (var dataItem in radGridView1.Rows)
             {
-                var href = dataItem.Cells[csTransactionType].Value.ToString();
-                var series = chart1.Series.FindByName(href);
+                var seriesName = dataItem.Cells[csTransactionType].Value.ToString();
+                var series = chart1.Series.FindByName(seriesName);
                 if (series == null)
                 {
-                    series = new Series(href);
+                    series = new Series(seriesName);
                     chart1.Series.Add(series);
                 }
 
@@ -566,17 +566,17 @@ namespace TrackerBox
                 var currencies = new List<string>();
                 foreach (GridViewRowInfo row in records)
                 {
-                    GridViewCellInfo x = row.Cells["Currency"];
+                    GridViewCellInfo currencyCell = row.Cells["Currency"];
                     // Currencies are collected in first-seen order. The totals array below is
                     // indexed by the same position, so both loops must walk the same records.
-                    if (row.Cells["Currency"] != null && currencies.IndexOf((string)x.Value) < 0)
+                    if (row.Cells["Currency"] != null && currencies.IndexOf((string)currencyCell.Value) < 0)
                     {
-                        currencies.Add((string)x.Value);
+                        currencies.Add((string)currencyCell.Value);
                     }
                 }
 
                 // Sum using multi-valued-array
-                var array = new decimal[currencies.Count];
+                var totals = new decimal[currencies.Count];
                 foreach (GridViewRowInfo row in records)
                 {
                     var currency = (string)row.Cells["Currency"].Value;
@@ -586,7 +586,7 @@ namespace TrackerBox
                     int index = currencies.IndexOf(currency);
                     // Amounts are added up per currency and never mixed. For example, USD 10 + USD
                     // 5 + EUR 3 becomes "15.00 USD, 3.00 EUR".
-                    array[index] += value;
+                    totals[index] += value;
                 }
 
                 var sb = new StringBuilder();
@@ -609,11 +609,11 @@ namespace TrackerBox
                         // In code mode the amount comes first, followed by the upper-cased ISO
                         // code, for example "15.00 USD". Symbol mode puts the symbol first, for
                         // example "$15.00".
-                        sb.AppendFormat("{1:0.00} {0}", currencyName.ToUpper(), array[i]);
+                        sb.AppendFormat("{1:0.00} {0}", currencyName.ToUpper(), totals[i]);
                     }
                     else
                     {
-                        sb.AppendFormat("{0}{1:0.00}", currencyName, array[i]);
+                        sb.AppendFormat("{0}{1:0.00}", currencyName, totals[i]);
                     }
                     if (i < currencies.Count - 1)
                     {
