@@ -28,10 +28,10 @@ namespace TrackerBox
         {
             // what date range should we be showing?
             ArrayList whereClauses = new ArrayList();
-            int chkDateIndex = listDateRange.SelectedIndex;
+            int dateRangeIndex = listDateRange.SelectedIndex;
             // The case numbers are positions in listDateRange and must match the switch in
             // AddWhereClauseParameters.
-            switch (chkDateIndex)
+            switch (dateRangeIndex)
             {
                 case 1:// This Year
                     whereClauses.Add(" sales.date>=@startdate ");
@@ -206,8 +206,8 @@ namespace TrackerBox
             // (@income_currency_0_,@income_currency_1_)".
             if (currencySelectedItems.Count > 1)
             {
-                StringBuilder formatClause = new StringBuilder();
-                formatClause.Append(" sales.income_currency in (");
+                StringBuilder currencyClause = new StringBuilder();
+                currencyClause.Append(" sales.income_currency in (");
                 bool first = true;
                 int currencyIndex = 0;
                 foreach (RadListDataItem item in currencySelectedItems)
@@ -215,16 +215,16 @@ namespace TrackerBox
                     if (item.Selected)
                     {
                         if (!first)
-                            formatClause.Append(",");
+                            currencyClause.Append(",");
                         first = false;
 
-                        formatClause.Append("@income_currency_" + currencyIndex + "_");
+                        currencyClause.Append("@income_currency_" + currencyIndex + "_");
                         currencyIndex++;
                         
                     }
                 }
-                formatClause.Append(") ");
-                whereClauses.Add(formatClause.ToString());
+                currencyClause.Append(") ");
+                whereClauses.Add(currencyClause.ToString());
             }
             else
             {
@@ -367,8 +367,8 @@ namespace TrackerBox
             // placeholder appears in the text.
             DateTime startDate = DateTime.MinValue;
             DateTime endDate = DateTime.MaxValue;
-            int chkDateIndex = listDateRange.SelectedIndex;
-            switch (chkDateIndex)
+            int dateRangeIndex = listDateRange.SelectedIndex;
+            switch (dateRangeIndex)
             {
                 case 1:// This Year
                     startDate = new DateTime(DateTime.Now.Year, 1, 1);
@@ -654,12 +654,12 @@ namespace TrackerBox
             // lstTransactionType.
             lstTransactionType.SelectedIndex = (int)tt;
 
-            string modifiedName = "";
+            string namePrefix = "";
             // A prefix is added only when a type is preset. mName is used later as the export file
             // name and title.
             if (tt != TransactionType.All)
             {
-                modifiedName = lstTransactionType.SelectedItem.Text + " - ";
+                namePrefix = lstTransactionType.SelectedItem.Text + " - ";
             }
 
 
@@ -676,42 +676,42 @@ namespace TrackerBox
                     RunDetailReport();
                     break;
                 case ReportType.NetUnits:
-                    mName = modifiedName +  "Net Sales Summary";
+                    mName = namePrefix +  "Net Sales Summary";
                     SetUpNetSalesSummary();
                     RunNetSalesSummary();
                     break;
                 case ReportType.NetIncome:
-                    mName = modifiedName + "Net Income Summary";
+                    mName = namePrefix + "Net Income Summary";
                     SetupNetIncomeSummaryGrid();
                     RunNetIncomeSummaryReport();
                     break;
                 case ReportType.MonthUnits:
-                    mName = modifiedName + "Net Units By Month";
+                    mName = namePrefix + "Net Units By Month";
                     SetUpNetSalesByMonth();
                     RunNetSalesByMonth();
                     break;
                 case ReportType.MonthIncome:
-                    mName = modifiedName + "Net Income By Month";
+                    mName = namePrefix + "Net Income By Month";
                     SetupNetIncomeByMonth();
                     RunNetIncomeByMonth();
                     break;
                 case ReportType.MonthTitleUnits:
-                    mName = modifiedName + "Net Units By Month and Title";
+                    mName = namePrefix + "Net Units By Month and Title";
                     SetUpNetSalesByMonthByTitle();
                     RunNetSalesByMonthByTitle();
                     break;
                 case ReportType.MonthTitleIncome:
-                    mName = modifiedName + "Net Income By Month and Title";
+                    mName = namePrefix + "Net Income By Month and Title";
                     SetupNetIncomeByMonthByTitle();
                     RunNetIncomeByMonthByTitle();
                     break;
                 case ReportType.MonthTitleVendorUnits:
-                    mName = modifiedName + "Net Units By Month, Title, and Vendor";
+                    mName = namePrefix + "Net Units By Month, Title, and Vendor";
                     SetUpNetSalesByMonthByTitleByVendor();
                     RunNetSalesByMonthByTitleByVendor();
                     break;
                 case ReportType.MonthTitleVendorIncome:
-                    mName = modifiedName + "Net Income By Month, Title, and Vendor";
+                    mName = namePrefix + "Net Income By Month, Title, and Vendor";
                     SetupNetIncomeByMonthByTitleByVendor();
                     RunNetIncomeByMonthByTitleByVendor();
                     break;
@@ -972,7 +972,6 @@ namespace TrackerBox
 
         private void exporter_CSVCellFormatting(object sender, CSVCellFormattingEventArgs e)
         {
-           string t =  e.ToString();
            Program.WriteDebug(Convert.ToString(e.InnerCellValue));
         }
 
