@@ -229,7 +229,7 @@ namespace TrackerBox
             this.lstFormats.SelectionMode = System.Windows.Forms.SelectionMode.MultiSimple;
             this.lstFormats.SelectedIndexChanged += new Telerik.WinControls.UI.Data.PositionChangedEventHandler(this.lstFormats_SelectedIndexChanged);
             this.lstFormats.SelectedItemsChanged += new Telerik.WinControls.Data.NotifyCollectionChangedEventHandler(this.lstFormats_SelectedItemsChanged);
-            this.lstFormats.MouseUp += new System.Windows.Forms.MouseEventHandler(this.lstEditions_MouseUp);
+            this.lstFormats.MouseUp += new System.Windows.Forms.MouseEventHandler(this.lstFormats_MouseUp);
             this.pnlCurrency.Dock = System.Windows.Forms.DockStyle.Top;
             this.pnlCurrency.HeaderText = "Currencies";
             this.pnlCurrency.Name = "pnlCurrency";

@@ -226,7 +226,7 @@ namespace TrackerBox
             PreviousChartPage();
         }
 
-        private void lstEditions_MouseUp(object sender, MouseEventArgs e)
+        private void lstFormats_MouseUp(object sender, MouseEventArgs e)
         {
             RerunReport();
         }
@@ -401,7 +401,7 @@ namespace TrackerBox
 			// the default (ID 0).
 			if (lstSavedFilters.SelectedIndex < 0 || lstSavedFilters.Text != lstSavedFilters.SelectedItem.Text)
 			{
-				SavedFilter sf = SaveFilters(null);
+				SavedFilter sf = CaptureFilterSelections(null);
 				if (sf != null)
 				{
 					sf.Name = lstSavedFilters.Text;
@@ -423,7 +423,7 @@ namespace TrackerBox
 					SavedFilter sf = lstSavedFilters.SelectedValue as SavedFilter;
 					if (sf != null)
 					{
-						SaveFilters(sf);
+						CaptureFilterSelections(sf);
 						// Detached for the same reason as above: the change is already shown, and
 						// the handler would reapply the filter and rerun the report.
 						Program.CurPublisher.OnFilterUpdated -= SavedFilterUpdated;
@@ -440,7 +440,7 @@ namespace TrackerBox
 		/// and formats are stored by ID or value; transaction types and currencies are stored by
 		/// display text.
 		/// </summary>
-		private SavedFilter SaveFilters(SavedFilter sf)
+		private SavedFilter CaptureFilterSelections(SavedFilter sf)
 		{
 			if (sf == null)
 			{

@@ -144,7 +144,7 @@ namespace TrackerBox {
             Program.CurPublisher.OnFilterUpdated += SavedFilterUpdated;
 
             // This runs after every filter list and checkbox is set, because the default entry is
-            // built from the current selections through SaveFilters.
+            // built from the current selections through CaptureFilterSelections.
             LoadSavedFilters(0);
             LoadingFilterSelections = false;
             tabView.SelectedPage = pageChart;
@@ -179,13 +179,13 @@ namespace TrackerBox {
         /// </summary>
         private void LoadSavedFilters(int selectedId) {
             lstSavedFilters.Items.Clear();
-            // A null argument to SaveFilters is used here to build the unsaved default filter from
+            // A null argument to CaptureFilterSelections is used here to build the unsaved default filter from
             // the current screen state.
-            SavedFilter save = SaveFilters(null);
-            save.Name = "-- Default --";
-            RadListDataItem item = new RadListDataItem(save.Name, save);
+            SavedFilter defaultFilter = CaptureFilterSelections(null);
+            defaultFilter.Name = "-- Default --";
+            RadListDataItem item = new RadListDataItem(defaultFilter.Name, defaultFilter);
             lstSavedFilters.Items.Add(item);
-            if (save.ID == selectedId)
+            if (defaultFilter.ID == selectedId)
                 item.Selected = true;
             foreach (SavedFilter filter in Program.CurPublisher.GetSavedFilters()) {
                 item = new RadListDataItem(filter.Name, filter);
