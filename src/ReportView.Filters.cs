@@ -74,7 +74,7 @@ namespace TrackerBox
                     }
                     else
                     {
-                        bool invertAggregate = false;
+                        bool otherItemSelected = false;
                         foreach (Telerik.WinControls.UI.RadListDataItem item in listCtrl.Items)
                         {
                             // skip aggregate or the item being unselected
@@ -83,13 +83,13 @@ namespace TrackerBox
                             // if any other items are selected, turn off the aggregate item
                             if (item.Selected == true)
                             {
-                                invertAggregate = true;
+                                otherItemSelected = true;
                                 break;
                             }
                         }
 
                         // if other items are still selected unselect the aggregate item, otherwise select it.
-                        listCtrl.Items[0].Selected = !invertAggregate;
+                        listCtrl.Items[0].Selected = !otherItemSelected;
                     }
                 }
                 // The flag is only set here; the rerun itself happens wherever triggerRerunReport
@@ -263,9 +263,9 @@ namespace TrackerBox
                 {
                     Vendor v = Program.CurPublisher.GetVendor(s.VendorID);
 
-                    // Only vendor type 1 records can be edited through the importer dialog; for
+                    // Only publisher vendor records can be edited through the importer dialog; for
                     // other vendor types the edit item is hidden, but delete stays available.
-                    if (v.VendorType != 1)
+                    if (v.VendorType != Vendor.VENDOR_TYPE_PUBLISHER)
                         this.miEditRecord.Visibility = Telerik.WinControls.ElementVisibility.Collapsed;
                     else
                         this.miEditRecord.Visibility = Telerik.WinControls.ElementVisibility.Visible;
@@ -322,25 +322,24 @@ namespace TrackerBox
                 {
                     // All deletes run in one transaction so they share a single commit. A failing
                     // row is only logged, so the remaining rows are still deleted and committed.
-                    SQLiteTransaction T = Program.CurPublisher.Connection.BeginTransaction();
+                    SQLiteTransaction transaction = Program.CurPublisher.Connection.BeginTransaction();
                     foreach (GridViewRowInfo row in rows)
                     {
                         object id = row.Cells["ID"].Value;
-                        string deleteCommand = @"delete from sales where id=@id";
-                        SQLiteCommand C = Program.CurPublisher.Connection.CreateCommand();
-                        C.CommandText = deleteCommand;
-                        C.Parameters.AddWithValue("@id", id);
+                        SQLiteCommand command = Program.CurPublisher.Connection.CreateCommand();
+                        command.CommandText = @"delete from sales where id=@id";
+                        command.Parameters.AddWithValue("@id", id);
                         try
                         {
-                            C.ExecuteNonQuery();
+                            command.ExecuteNonQuery();
                         }
                         catch (Exception ex)
                         {
                             Program.WriteException(ex);
                         }
-                        C.Dispose();
+                        command.Dispose();
                     }
-                    T.Commit();
+                    transaction.Commit();
                 }
                 // Refreshes the reports even when the user declines, because this call sits
                 // outside the deleteit check.
@@ -551,27 +550,26 @@ namespace TrackerBox
 		
 			foreach (RadListDataItem item in lstTitle.Items)
 			{
-				int idx = ((Title)item.Value).ID;
-				int index = sf.Titles.FindIndex(x => x == idx);
-				item.Selected = (index == -1 ? false : true);
+				int itemId = ((Title)item.Value).ID;
+				item.Selected = (sf.Titles.FindIndex(x => x == itemId) > -1);
 			}
 			UpdateSelectedIndex(lstTitle);
 			foreach (RadListDataItem item in lstAuthor.Items)
 			{
-				int idx = ((Author)item.Value).ID;
-				item.Selected = (sf.Authors.FindIndex(x => x == idx) > -1);
+				int itemId = ((Author)item.Value).ID;
+				item.Selected = (sf.Authors.FindIndex(x => x == itemId) > -1);
 
 			}
 			UpdateSelectedIndex(lstAuthor);
 			this.lstVendor.SelectedIndex = -1;// unselect all first, otherwise the selection goes to the first index which keeps things "Selected"
 			foreach (RadListDataItem item in lstVendor.Items)
 			{
-				int idx = ((Vendor)item.Value).ID;
-				int Index = sf.Vendors.FindIndex(x => x == idx);
+				int itemId = ((Vendor)item.Value).ID;
+				int Index = sf.Vendors.FindIndex(x => x == itemId);
 				item.Selected = Index > -1;
 				if (item.Selected)
 				{
-					Program.WriteDebug(item.Text + ":" + idx + ":" + Index);
+					Program.WriteDebug(item.Text + ":" + itemId + ":" + Index);
 				}
 			}
 			UpdateSelectedIndex(lstVendor);
