@@ -462,7 +462,7 @@ namespace TrackerBox {
         /// total, and the main query gives the rows, ordered by date.
         /// </summary>
         private void RunDetailReport() {
-            System.DateTime Now = System.DateTime.Now;
+            System.DateTime reportStart = System.DateTime.Now;
             Application.DoEvents();
             SQLiteCommand cmdDetailReport = Program.CurPublisher.Connection.CreateCommand();
             SQLiteCommand cmdCount = Program.CurPublisher.Connection.CreateCommand();
@@ -506,12 +506,12 @@ namespace TrackerBox {
             // closed, rather than being inserted into the grid one at a time.
             List<GridViewRowInfo> rows = new List<GridViewRowInfo>();
             try {
-                System.DateTime Now1 = System.DateTime.Now;
+                System.DateTime countStart = System.DateTime.Now;
                 // The count query runs before the reader opens, so expectedCount is known from the
                 // first progress update.
                 expectedCount = Convert.ToInt32(cmdCount.ExecuteScalar());
-                System.DateTime Now2 = System.DateTime.Now;
-                Program.WriteDebug((Now2 - Now1).ToString());
+                System.DateTime countEnd = System.DateTime.Now;
+                Program.WriteDebug((countEnd - countStart).ToString());
                 rdr = cmdDetailReport.ExecuteReader();
                 using (radGridView1.DeferRefresh()) {
                     radGridView1.Rows.Clear();
@@ -576,12 +576,11 @@ namespace TrackerBox {
                 cmdCount.Dispose();
             }
             radGridView1.Rows.AddRange(rows.ToArray());
-            System.DateTime End = System.DateTime.Now;
+            System.DateTime reportEnd = System.DateTime.Now;
             // The saved group descriptors are reapplied in their original order.
             foreach (GroupDescriptor gd in groups)
                 radGridView1.GroupDescriptors.Add(gd);
-            System.TimeSpan ts = End - Now;
-            Program.WriteDebug(ts.ToString());
+            Program.WriteDebug((reportEnd - reportStart).ToString());
             Program.MainForm.EndProgress();
         }
     }
