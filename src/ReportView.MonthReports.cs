@@ -196,8 +196,6 @@ namespace TrackerBox
             // clause they belong to.
             AddWhereClauseParameters(command, commandText);
 
-            DateTime firstMonth = DateTime.MaxValue;
-            DateTime latestMonth = DateTime.MinValue;
             mCurrencies = new List<string>();
             mTitles = new List<string>();
             GroupDescriptorCollection tempGroupDescriptors = new GroupDescriptorCollection();
