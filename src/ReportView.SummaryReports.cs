@@ -337,8 +337,7 @@ namespace TrackerBox
                         {
                             currenciesList.Add(currency);
                         }
-                        // This list collects title names, which are the
-                        // x-axis categories of this report.
+                        // This list collects title names, which are the x-axis categories of this report.
                         if (titlesList.LastIndexOf(titleName) < 0)
                         {
                             titlesList.Add(titleName);

@@ -179,8 +179,8 @@ namespace TrackerBox {
         /// </summary>
         private void LoadSavedFilters(int selectedId) {
             lstSavedFilters.Items.Clear();
-            // A null argument to CaptureFilterSelections is used here to build the unsaved default filter from
-            // the current screen state.
+            // A null argument to CaptureFilterSelections is used here to build the unsaved default
+            // filter from the current screen state.
             SavedFilter defaultFilter = CaptureFilterSelections(null);
             defaultFilter.Name = "-- Default --";
             RadListDataItem item = new RadListDataItem(defaultFilter.Name, defaultFilter);
