@@ -153,8 +153,8 @@ namespace TrackerBox
 
         /// <summary>
         /// Imports the 15-column layout. It is the same as ImportV1 except that every column index
-        /// is shifted by one, the edition type comes from the Type column, and no royalty currency is
-        /// stored.
+        /// is shifted by one, the edition type comes from the Type column, and no royalty currency
+        /// is stored.
         /// </summary>
         private bool ImportV2(IDataTable dt)
         {
